@@ -1,0 +1,1706 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace SELVARIA.AamvaPDF417
+{
+    /// <summary>
+    /// 	Base class for all AAMVA parsers that will inherit from this class.
+    /// 	It provides a general implementation for parsing AAMVA barcodes.
+    /// </summary>
+    internal abstract class AamvaBase
+    {
+        #region Fields (11)
+        protected Dictionary<string, string> _fields;
+
+        protected List<string> _failed = null;
+
+        protected readonly int aamva_version_number;
+
+        protected Dictionary<string, string> fields_desc = null;
+
+        protected Dictionary<string, string> found_bar_codes = null;
+        protected readonly int header_length;
+
+        protected string source;
+        protected char data_element_separator;
+
+        protected char record_separator;
+
+        protected char segment_terminator;
+
+        protected string file_type;
+
+        /// <summary>
+        /// The number_of_entries of how many data elements are encoded in the barcode
+        /// </summary>
+        protected int number_of_entries;
+
+        #endregion Fields
+
+        #region Methods (3)
+
+        // Protected Methods (2) 
+
+        /// <summary>
+        /// 	Parses the data into individual data elements (strings)
+        /// </summary>
+        /// 
+        protected virtual void CreateDictionary()
+        {
+            // The directory of data elements starts right after the header. Each entry is ten
+            // characters: a two-letter type, a four-digit offset and a four-digit length.
+            var offsetToFields = header_length;
+            string mark=String.Empty;
+            // Each data element is 10 characters long
+            for (int i = 0; i < number_of_entries; i++)
+            {
+                // The scan stops at the first entry whose type is "DL" or "ID". If none matches
+                // after number_of_entries steps, offsetToFields points just past the last entry
+                // and the digits read below come from whatever follows it.
+                mark = source.Substring(offsetToFields, 2);
+
+               if (mark=="DL" || mark=="ID")
+                {
+                    _fields["DTYPE"] = mark;
+                    break;
+                }else
+                {
+                    offsetToFields += 10;
+                }
+                }
+            // Offset and length are read as four decimal digits at +2 and +6 within the matched
+            // entry. Convert throws on non-digits, and Parse catches that and returns null.
+            var offset = Convert.ToInt32(source.Substring(offsetToFields + 2, 4));
+            
+            var length = Convert.ToInt32(source.Substring(offsetToFields + 6, 4));
+
+            // Allows for a declared offset that falls one character early. If the character at the
+            // offset is a digit, the subfile is taken to begin one character later.
+            if(Char.IsDigit(source[offset]))
+            {
+                offset++;
+            }
+            // Moves the start back one character when the two characters before it are not the
+            // subfile type and look like a digit followed by a non-digit. This handles an offset
+            // that is one character too far.
+            if (!source.Substring(offset-2,2).Equals(mark) && !char.IsDigit(source[offset-1]) && char.IsDigit(source[offset-2]) )
+            {
+                offset--;
+            }
+
+            // A declared length that runs past the end of the text is cut down to the text that
+            // remains, so Substring does not throw on short data.
+            if (offset + length > source.Length)
+            {
+                length = source.Length - offset;
+            }
+            string subfile = source.Substring(offset, length);
+
+            // The subfile may start with its own two-letter type. It is removed so the first
+            // element begins with its three-character tag.
+            if (subfile.StartsWith("DL") || subfile.StartsWith("ID"))
+            {
+                subfile = subfile.Substring(2);
+            }
+
+            // Elements are split on both the element separator and the segment terminator. Empty
+            // pieces and pieces shorter than three characters are skipped below.
+            string[] elements = subfile.Split(data_element_separator, segment_terminator);
+
+            foreach (string element in elements)
+            {
+                string key, value;
+                if (!string.IsNullOrEmpty(element) && element.Length >=3) 
+                   {
+                       // The first three characters are the element tag, for example "DCS". The
+                       // rest, trimmed, is the value. When a tag repeats, the last occurrence
+                       // wins.
+                       key = element.Substring(0, 3);
+                       value = element.Substring(3, element.Length - 3).Trim();
+
+                      found_bar_codes[key] = value;
+                   }
+                
+            }
+        }
+
+
+        protected AamvaBase(int header_length, int aamva_verision)
+        {
+            
+            this.header_length = header_length;
+            
+            this.aamva_version_number = aamva_verision;
+        }
+
+        #endregion Methods
+    }
+
+    /// <summary>
+    /// Represents a parser for AAMVA barcodes
+    /// </summary>
+    [AamvaPDF417Parser("AAMVA DL/ID 2009", Priority = 1, Guid = "{50939890-9F36-4DB0-BE4B-1450CA39C04A}")]
+    internal sealed class V05_Generic : AamvaBase, IParser
+    {
+
+
+       
+        private Dictionary<string, string> mandatory;
+        private Dictionary<string, string> optional;
+        private int jurisdiction_version_number;
+
+        /// <summary>
+        /// Builds a tag-to-label map from resource text with one "tag&lt;TAB&gt;label" pair per
+        /// line. Empty lines are skipped, and when a tag repeats the first occurrence wins. A
+        /// non-empty line without a tab throws on pair[1].
+        /// </summary>
+        private Dictionary<string, string> DataElementMap(string list)
+        {
+            var map = new Dictionary<string, string>();
+
+            string[] tokens = list.Split('\n');
+
+            foreach (string token in tokens)
+            {
+
+                if (!string.IsNullOrEmpty(token))
+                   {
+
+                    string[] pair = token.Split('\t');
+
+                    string tagValue = pair[0].Trim();
+
+                    string tagDescription = pair[1].Trim();
+
+                    if (!map.ContainsKey(tagValue))
+                        {
+                            map.Add(tagValue, tagDescription);
+                        }
+                   }
+          }
+
+            return map;
+        }
+
+        /// <summary>
+        /// 	Parses the AAMVA barcode into dictionary items
+        /// </summary>
+        /// <returns>The parser result, or null if the barcode could not be parsed</returns>
+        public ParserResult Parse(string normalizedText, string scannedText)
+        {
+            // All per-parse state is reset first, so one instance can parse barcode after barcode
+            // without carrying over fields.
+            _fields = new Dictionary<string, string>();
+            _failed = new List<string>();
+            fields_desc = new Dictionary<string, string>();
+            found_bar_codes = new Dictionary<string, string>();
+            // "SPEC" is added before parsing, so it is present even though ParseFields never
+            // overwrites existing labels.
+            _fields.Add("SPEC", "AAMVA DL/ID 2005");
+            source = normalizedText;
+
+            var indentLevel = Debug.IndentLevel;
+
+            try
+            {
+
+                // Starts to parse the barcode into dictionary itmes
+                Debug.IndentLevel++;
+                // The header must be read first. It sets the separators and number_of_entries that
+                // CreateDictionary depends on.
+                ParseHeader();
+                Debug.IndentLevel--;
+
+                this.CreateDictionary();
+               
+                Debug.IndentLevel++;
+                // Mandatory elements are mapped before optional ones. Because ParseFields skips
+                // labels already present, a mandatory value wins over an optional one with the
+                // same label.
+                ParseFields(mandatory, true);
+                Debug.IndentLevel--;
+
+                Debug.IndentLevel++;
+                ParseFields(optional, false);
+                Debug.IndentLevel--;
+                
+                var presenter = new IdentityCardPresenter(_fields);
+               
+
+                return new ParserResult(presenter, _fields.Keys
+                                        , _failed);
+            }
+            catch (ParserException)
+            {
+                // Restores the debug indent level that was saved before parsing, so a failure
+                // partway through leaves no extra indentation behind.
+                Debug.IndentLevel = indentLevel;
+                return null;
+            }
+            catch (Exception)
+            {
+                Debug.IndentLevel = indentLevel;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Copies each known tag found in the barcode into _fields under its label. The first value
+        /// stored for a label is kept and later ones are ignored. The mandatory flag is not read
+        /// here.
+        /// </summary>
+        private void ParseFields(Dictionary<string,string> codes, bool mandatory)
+        {
+            string value;
+            string label;
+            // For each element we found, we need to see if we
+            // recognize the element and then parse and map it
+            foreach (var entry in codes.Keys)
+            {
+                
+
+                if (found_bar_codes.ContainsKey(entry) && found_bar_codes.TryGetValue(entry,out value))
+                {
+                    label = codes[entry];
+                    
+                            if (!_fields.ContainsKey(label))
+                            {
+                               
+                                _fields.Add(label, value);
+                            
+                            }
+                        
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates a parser for All Hawaii license and ID barcodes
+        /// </summary>
+        public V05_Generic(): base(21,5)
+        {
+            mandatory = DataElementMap(Properties.Resources.Aamva2D04HawaiiMandatoryElements);
+            optional = DataElementMap(Properties.Resources.Aamva2D04HawaiiOptionalElements);
+
+
+        }
+
+        /// <summary>
+        /// Fixed header layout: '@', three separator characters, a five-character file type at 4, a
+        /// six-digit IIN at 9, then two-digit spec version, jurisdiction version and entry count at
+        /// 15, 17 and 19. That makes 21 characters, which matches the header_length passed in the
+        /// constructor.
+        /// </summary>
+        private void ParseHeader()
+        {
+           
+            // Each AAMVA barcode should have a leading "@" as a indicator for compliance.
+            if (source[0] != '@')
+            {
+                throw new ParserException(Properties.Resources.ComplianceIndicatorNotFound);
+            }
+
+            data_element_separator = source[1];
+
+            record_separator = source[2];
+
+            segment_terminator = source[3];
+
+            file_type = source.Substring(4,5);
+
+            _fields.Add("IIN", source.Substring(9, 6));
+
+            int spec_version = Convert.ToInt32(source.Substring(15, 2));
+           
+
+
+            jurisdiction_version_number = Convert.ToInt32(source.Substring(17, 2));
+
+            number_of_entries = Convert.ToInt32(source.Substring(19, 2));
+
+            // An entry count of zero or less still lets the directory scan look at one entry.
+            if (number_of_entries <= 0)
+            {
+                number_of_entries = 1;
+            }
+        }
+    }
+}
+
+
+
+namespace SELVARIA
+{
+    using SELVARIA.AnsiD20;
+    using SELVARIA.Schemas;
+
+    //
+    // Generic properties across multiple standards
+    //
+
+    // AAMVA Documents have IINs for the issuing jurisdictions reference here:
+    // http://www.aamva.org/IINNumbers/
+    public class IdentityCardPresenter
+    {
+        #region Constants and Fields
+
+        /// <summary>
+        /// A suffix counts only when it is set off by '$', whitespace, '@' or ',' before it, and by
+        /// one of those or the end of the text after it. That stops letters inside a name, such as
+        /// "IV" in "IVAN", from matching.
+        /// </summary>
+        private const string suffixPattern = @"([\$\s@,])(?<suffix>JR|SR|JR\.|SR\.|II|III|IV|MD|PHD|PH\.D|M\.D\.|4TH|2ND|3RD|1ST|4TH|IV|5TH|6TH|7TH|VII|8TH|VIII|9TH)([\$\s@,]|$)";
+      
+
+        private static readonly Dictionary<string, string> _dlinn = new Dictionary<string, string>();
+
+        private static readonly Dictionary<string, string> _jciin = new Dictionary<string, string>();
+
+        private static readonly Dictionary<string, string> _iinjc = new Dictionary<string, string>();
+
+        /// <summary>
+        /// 	State specific schemas keyed by jurisdiction code
+        /// </summary>
+        private static readonly Dictionary<string, Schema> _schemas = LoadSchemaClasses();
+
+        private Dictionary<string, string> _fields;
+
+        private string _Specification;
+
+        private Guid _ParserGuid;
+
+        /// <summary>
+        /// The separators used to split and trim names. Comma, '$' and '@' are read as breaks
+        /// between name parts, just like a space.
+        /// </summary>
+        internal static char[] nameSeparators = new char[] { ',', ' ', '$', '^', '@' };
+
+        private Type _parserType;
+
+        /// <summary>
+        /// 	Static initializer
+        /// </summary>
+        static IdentityCardPresenter()
+        {
+            // Load and parse Document Issuer Identification Numbers
+            var content = Properties.Resources.dliin.Split('\n');
+
+            // First column is the IIN.
+            // Second column is the United States Postal code.
+            // Third column is the issuing authority's name.
+
+            foreach (var row in content)
+            {
+                if (!string.IsNullOrEmpty(row))
+                {
+                    // Each row holds tab-separated IIN, postal code and authority name, and may
+                    // end with '\r'. Empty pieces are removed before indexing. A duplicate IIN or
+                    // postal code makes Add throw inside the static constructor.
+                    var items = row.Split(new[] { '\t', '\r' });
+
+                    var values = new List<string>(Methods.Where<string>(items, t => !string.IsNullOrEmpty(t)));
+
+                    _dlinn.Add(values[0], values[2]);
+
+                     
+                 _jciin.Add(values[1], values[0]);
+
+                    _iinjc.Add(values[0], values[1]);
+                }
+            }
+        }
+        #endregion
+
+        #region Constructors and Destructors
+
+        public IdentityCardPresenter(Dictionary<string, string> fields)
+        {
+            _fields = fields;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        
+
+        public static IdentityCardPresenter Empty
+        {
+            get
+                {
+                    return new IdentityCardPresenter(new Dictionary<string, string>());
+                }
+        }
+
+        public Dictionary<string, string> ParsedFields { get { return _fields; } }
+
+        /// <summary>
+        /// 	DESCRIPTION SDK file format version
+        /// </summary>
+        public string Specification
+        {
+            get { return _Specification; }
+            set { _Specification = value; }
+        }
+
+        /// <summary>
+        /// 	GUID parser identifier to compare to SPEC within ParserAttribute.
+        /// </summary>
+        public Guid ParserGuid
+        {
+            get { return _ParserGuid; }
+            set { _ParserGuid = value; }
+        }
+
+        /// <summary>
+        /// <para>
+        /// 	ANSI D-20 Q Field - Driver or holder full name. This is a ‘computed tag’ made from a concatenation of the
+        /// 	following fields, in the order presented:
+        /// </para>
+        /// 	<para><see cref="FirstName" /></para>
+        /// 	<para><see cref="MiddleName" /> or empty string if doesn’t exist</para>
+        /// 	<para><see cref="LastName" /></para>
+        /// 	<para><see cref="NameSuffix" /> or empty string if doesn’t exist</para>
+        /// 	<para><br /></para>
+        /// <para>
+        /// 	Either comma of dollar sign are understood to be start of new name segment
+        /// </para>
+        /// </summary>
+        public string FullName
+        {
+            get
+            {
+
+                var value = this.GetAnyValue("Name");
+
+                if (string.IsNullOrEmpty(value))
+                {
+                   
+                    value = string.Format("{0} {1} {2} {3}", this.FirstName, this.MiddleName, this.LastName, this.NameSuffix).Trim();
+                
+                }
+                // '$' and '@' are turned into commas, and doubled commas collapse, so every name
+                // format ends up using a single separator.
+                return Regex.Replace(value, @"[\$@]", ",")
+                           .Replace(",,", ",")              // in case of IL, for example
+                           .Trim(nameSeparators);
+            }
+        }
+
+        public string Address1
+        {
+            get {
+                var value = this.GetAnyValue("MailingAddress", "ResidenceAddress1");
+
+                Schema scheme = GetSchema();
+
+                if (scheme != null)
+                {
+                    scheme.Address1(this, ref value);
+                }
+
+                return value; 
+            }
+        }
+
+        public string Address2
+        {
+            get
+            {
+                return this.GetAnyValue("Address2", "MailingAddress2", "ResidenceAddress2");
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 L Field - The holder's legal or mailing address in the city
+        /// </summary>
+        public string City
+        {
+            get { return this.GetAnyValue("MailingCity", "ResidenceCity"); }
+        }
+
+        /// <summary>
+        /// 	AAMVA D-20 IIN or DAJ Field - Device Issuer's Jurisdiction Code assigned by ISO (or Industry Organization) for their
+        /// 	issued documents; 02h (alternate: tag DAJ)
+        /// </summary>
+        public string JurisdictionCode
+        {
+            get
+            {
+                // Prefers the jurisdiction code stored in the fields. If there is none, it is
+                // looked up from the IIN using the table loaded from dliin, and stays null when
+                // the IIN is unknown.
+                var value = GetJC();
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    var iin = GetIIN();
+
+                    if (!string.IsNullOrEmpty(iin))
+                        _iinjc.TryGetValue(iin, out value);
+                }
+
+                return value;
+            }
+        }
+
+        /// <summary>
+        /// 	AAMVA D-20 N Field - The holder's postal code assigned by the United States Postal Service.
+        /// </summary>
+        public string PostalCode
+        {
+            get
+            {
+                var value = this.GetAnyValue("MailingPostalCode");
+
+                // A mailing postal code shorter than five characters is treated as missing, and
+                // the residence postal code is used instead.
+                value = string.IsNullOrEmpty(value) || value.Length < 5 ? this.GetAnyValue("ResidencePostalCode") : value;
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    var address = this.GetAnyValue("MailingAddress", "ResidenceAddress1");
+                    // Last resort: the postal code is taken from the tail of the address line
+                    // after "City STATE". City and the code are placed into the pattern without
+                    // escaping, so regex characters in them change the match.
+                    var pattern = City + @"\s+" + JurisdictionCode + @"\s+(?<postalCode>[\w\s]+)$";
+                    var match = Regex.Match(address, pattern);
+
+                    if (match.Success)
+                    {
+                        value = match.Groups["postalCode"].Value;
+                    }
+                }
+                return value;
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 Customer, License, Cardholder or Person ID Field - ID or license number of the holder.
+        /// </summary>
+        public string LicenseNumber
+        {
+            get
+            {
+               var value = this.GetAnyValue("LicenseNumber", "CustomerIdNumber", "Cardholder", "PersonDesignatorIdentifier");
+
+               Schema scheme = GetSchema();
+
+               if (scheme != null)
+               {
+
+                   scheme.LicenseNumber(this, ref value);
+
+               }
+
+               return value;
+               
+            }
+        }
+
+        public string ClassificationCode
+        {
+            get { return this.GetAnyValue("ClassificationCode", "VehicleClass"); }
+        }
+
+        public string RestrictionCode
+        {
+            get { return this.GetAnyValue("RestrictionCode"); }
+        }
+        public string EndorsementsCode
+        {
+            get { return this.GetAnyValue("EndorsementsCode"); }
+        }
+        /// <summary>
+        /// 	ANSI D-20 X Field - Date on which the document expires
+        /// </summary>
+        public DateTime? ExpirationDate
+        {
+            get
+            {
+                DateTime _dateTime;
+
+                // Dates are tried as yyyyMMdd first, then MMddyyyy. An eight-digit value that is
+                // valid in both forms is read as yyyyMMdd.
+                if (DateTimeExtension.TryParseExact(this.GetAnyValue("ExpirationDate"), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out _dateTime  ))
+                    return _dateTime;
+
+                if(DateTimeExtension.TryParseExact(this.GetAnyValue("ExpirationDate"), "MMddyyyy", null, System.Globalization.DateTimeStyles.None, out _dateTime))
+                    return _dateTime;
+
+                return null; 
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 D Field - The holder's birthdate in MMDDCCYY format
+        /// </summary>
+        public DateTime? Birthdate
+        {
+            get
+            {
+                DateTime _dateTime;
+
+                if (DateTimeExtension.TryParseExact(this.GetAnyValue("Birthdate", "DateOfBirth"), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out _dateTime))
+                    return _dateTime;
+
+                if(DateTimeExtension.TryParseExact(this.GetAnyValue("Birthdate", "DateOfBirth"), "MMddyyyy", null, System.Globalization.DateTimeStyles.None, out _dateTime))
+                    return _dateTime;
+
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 DBC Field - holder's gender, 1=Male, 2=Female
+        /// </summary>
+        public string Gender
+        {
+            get { switch (this.GetAnyValue("Gender"))
+                {
+                    case "MALE" :
+                    case "M" :
+                    case "1" : 
+                    {
+                        return "Male";
+                        }
+                    case"FEMALE" :
+                    case "F" :
+                    case "2" :
+                    {
+                        return "Female";
+                        }
+                    default:
+                    {return String.Empty;}
+                
+                }}
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 DBA Field - Date on which the document was issued in MMDDCCYY format
+        /// </summary>
+        public DateTime? IssueDate
+        {
+            get
+            {
+                DateTime _dateTime;
+
+                if (DateTimeExtension.TryParseExact(this.GetAnyValue("IssueDate"), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out _dateTime))
+                    return _dateTime;
+
+                if(DateTimeExtension.TryParseExact(this.GetAnyValue("IssueDate"), "MMddyyyy", null, System.Globalization.DateTimeStyles.None, out _dateTime))
+                    return _dateTime;
+
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 	AAMVA D-20 11 Field - The name of the organization, agency, enterprise, etc. that issued the document.
+        /// </summary>
+        public string IssuedBy
+        {
+            get
+            {
+                string value;
+                if (_dlinn.TryGetValue(IIN, out value))
+                {
+                    return value;
+                }
+
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        ///     ANSI D-20 DCS Field - holder's Last or Family name, truncation is indicated by trailing ‘~’ (the very
+        /// 	first character of the 7Eh escape, which appears in the least significant byte of the prefix)
+        /// </summary>
+        public string LastName
+        {
+            get
+            {
+                var value = this.GetAnyValue("LastName").Trim();
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    value = GetLastName().Trim();
+                }
+
+                return RemoveSuffix(value).Trim(nameSeparators);
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 DAC Field - holder's First name, truncation is indicated by trailing ‘~’ (the very first character of
+        /// 	the 7Eh escape, which appears in the least significant byte of the prefix)
+        /// </summary>
+        public string FirstName
+        {
+            get
+            {
+                var value = this.GetAnyValue("FirstName").Trim();
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    value = this.GetFirstNameFromGivenName().Trim();
+
+                    if (string.IsNullOrEmpty(value))
+                    {
+                        value = this.GetFirstNameFromFullName().Trim();
+                    }
+                }
+
+                return RemoveSuffix(value).Trim(nameSeparators);
+            }
+        }
+
+        public string EyeColor
+        {
+            get
+                { 
+                var color = this.GetAnyValue("EyeColor");
+                return SELVARIA.AnsiD20.EyeColor.GetColor(color);
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 DAU Field - Height/length of the individuals body
+        /// </summary>
+        public string Height
+        {
+            get
+            {
+                var fipstHeight = GetAnyValue("HeightFT");
+                var cmHeight = GetAnyValue("HeightCM");
+                var usHeight = GetAnyValue("Height");
+
+                if (!string.IsNullOrEmpty(usHeight))
+                    return usHeight;
+
+                if (!string.IsNullOrEmpty(fipstHeight))
+                {
+                    // A feet-and-inches value such as "510" becomes 5'10". The mark after the
+                    // first digit assumes feet is a single digit.
+                    fipstHeight = fipstHeight.Insert(1, "'") + "\"";
+
+                    return fipstHeight;
+                }
+
+                if (!string.IsNullOrEmpty(cmHeight))
+                {
+                    return cmHeight + "cm";
+                }
+
+                return usHeight;
+            }
+        }
+
+        public string Country
+        {
+            get
+            {
+                var country = GetAnyValue("Country");
+
+                if (string.IsNullOrEmpty(country))
+                {
+                    var code = GetAnyValue("CountryCode");
+
+                    if (!string.IsNullOrEmpty(code))
+                    {
+                        return ISO3166Alpha3Converter.ToCountry(code);
+                    }
+
+                    return JC.GetCountry(JurisdictionCode);
+                }
+
+                return country;
+            }
+        }
+
+        /// <summary>
+        /// 	Weight in LBS (pounds), this agrees with the ANSI D20 specification.
+        /// </summary>
+        public string WeightLBS
+        {
+            get
+            {
+                var value = this.GetAnyValue("WeightLBS");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    return value;
+                }
+
+                value = this.GetAnyValue("WeightKG");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    // Kilograms to pounds uses a factor of 2.2. For example, 70 kg gives 154. A
+                    // value that is not an integer throws.
+                    return string.Format("{0:0}", Convert.ToInt32(value) * 2.2);
+                }
+
+                value = this.GetAnyValue("WeightRange");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    // Weight range codes. Code 0 means up to 70. Codes 1..8 cover 30-pound bands:
+                    // code n runs from (n-1)*30+71 to n*30+70, so code 3 is 131-160. Code 9 means
+                    // 320+. Any other code gives an empty string.
+                    var id = Convert.ToInt32(value);
+
+                    switch (id)
+                    {
+                        case 0:
+                        {
+                            return "up to 70";
+                        }
+                        case 1:
+                        case 2:
+                        case 3:
+                        case 4:
+                        case 5:
+                        case 6:
+                        case 7:
+                        case 8:
+                            {
+                                decimal start = ((id - 1) * 30 + 71);
+                                decimal end = (id * 30 + 70);
+
+                                return string.Format("{0}-{1}", start, end);
+                            }
+                        case 9:
+                        {
+                            return "320+";
+                        }
+                    }
+                }
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// 	Weight in KG (kilograms), this doesn't agree with the ANSI D20 specification because it doesn't specify KG.
+        /// </summary>
+        public string WeightKG
+        {
+            get
+            {
+                var value = this.GetAnyValue("WeightLBS");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    // Pounds to kilograms divides by 2.2. For example, 154 lb gives 70.
+                    return string.Format("{0:0}", Convert.ToInt32(value) / 2.2);
+                }
+
+                value = this.GetAnyValue("WeightKG");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    return value;
+                }
+
+                value = this.GetAnyValue("WeightRange");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    var id = Convert.ToInt32(value);
+
+                    // Kilogram bands that match the weight range codes. These are fixed labels,
+                    // not a conversion of the pound bands.
+                    switch (id)
+                    {
+                        case 0:
+                        {
+                            return "up to 31";
+                        }
+                        case 1:
+                        {
+                            return "32-45";
+                        }
+                        case 2:
+                        {
+                            return "46-59";
+                        }
+                        case 3:
+                        {
+                            return "60-70";
+                        }
+                        case 4:
+                        {
+                            return "71-86";
+                        }
+                        case 5:
+                        {
+                            return "87-100";
+                        }
+                        case 6:
+                        {
+                            return "101-113";
+                        }
+                        case 7:
+                        {
+                            return "114-127";
+                        }
+                        case 8:
+                        {
+                            return "128-145";
+                        }
+                        case 9:
+                        {
+                            return "146+";
+                        }
+                    }
+                }
+
+                return string.Empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// 	AAMVA D-20 IIN Field - Device Issuer Identification Number (IIN) assigned by ISO (or Industry Organization) for
+        /// 	their issued documents; 02h (alternate: tag DAI)
+        /// </summary>
+        public string IIN { get {
+            // Works the other way round from JurisdictionCode: a missing IIN is filled in from the
+            // jurisdiction code.
+            var value = GetIIN();
+
+            if (string.IsNullOrEmpty(value))
+                {
+                    var jc = GetJC();
+
+                    if (!string.IsNullOrEmpty(jc))
+                    {
+                         _jciin.TryGetValue(jc, out value);
+                    }
+                }
+            return value;
+            
+         } 
+        }
+
+        private string GetIIN()
+        {
+            return this.GetAnyValue("IIN");
+        }
+
+        private string GetJC()
+        {
+            var value = this.GetAnyValue("MailingJurisdictionCode", "ResidenceJurisdictionCode");
+
+            return value;
+        }
+
+        public string Race
+        {
+            get { return this.GetAnyValue("Race"); }
+        }
+
+        public string NameSuffix
+        {
+            get
+            {
+                var value = this.GetAnyValue("NameSuffix");
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    return GetSuffix();
+                }
+
+                // "NONE" written as a suffix is removed regardless of case, so it never shows as a
+                // real suffix.
+                return Regex.Replace(value, "NONE", "", RegexOptions.IgnoreCase);
+            }
+        }
+
+        public string NamePrefix
+        {
+            get
+            {
+                var value = this.GetAnyValue("NamePrefix");
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    Schema scheme = GetSchema();
+
+                    if (scheme != null)
+                    {
+                        scheme.NamePrefix(this, ref value);
+                    }
+                }
+
+                return value;
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D20 DAZ Field - Hair Color
+        /// </summary>
+        public string HairColor
+        {
+            get
+            {
+                var color = this.GetAnyValue("HairColor");
+                return SELVARIA.AnsiD20.HairColor.GetColor(color);
+            }
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 DAD Field - Middle Name or Initial
+        /// </summary>
+        public string MiddleName
+        {
+            get
+            {
+                var value = this.GetAnyValue("MiddleName").Trim();
+
+                if (string.IsNullOrEmpty(value))
+                {
+                    value = GetMiddleNameFromGivenName().Trim();
+
+                    if (string.IsNullOrEmpty(value))
+                    {
+                        value = GetMiddleNameFromFullName().Trim();
+                    }
+                }
+
+                return Regex.Replace(RemoveSuffix(value).Trim(nameSeparators), "none", "", RegexOptions.IgnoreCase);
+            }
+        }
+
+        
+
+        private string GetSuffix()
+        {
+            var name = this.GetAnyValue("LastName");
+
+            if (string.IsNullOrEmpty(name))
+            {
+                name = this.GetAnyValue("Name");
+            }
+
+            // Returns only the first suffix found, taken from LastName or, if that is empty, from
+            // the full Name.
+            var match = Regex.Match(name, suffixPattern, RegexOptions.IgnoreCase);
+            string suffix = null;
+
+            if (match.Success)
+            {
+                suffix = match.Groups["suffix"].Value;
+            }
+
+            return suffix ?? string.Empty;
+        }
+
+        /// <summary>
+        /// Each matched suffix is replaced by a space that includes the separators around it.
+        /// Callers trim the result afterwards.
+        /// </summary>
+        internal static string RemoveSuffix(string name)
+        {
+            name = Regex.Replace(name, suffixPattern, " ", RegexOptions.IgnoreCase);
+            return name;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Creates one schema for every type in this assembly that carries SchemaAttribute, keyed
+        /// by its jurisdiction code. Two schemas with the same code make Add throw when the type is
+        /// first used.
+        /// </summary>
+        private static Dictionary<string, Schema> LoadSchemaClasses()
+        {
+            var schemas = new Dictionary<string, Schema>();
+
+            var types = Assembly.GetExecutingAssembly().GetTypes();
+
+            foreach (var type in types)
+            {
+                var attribute = (SchemaAttribute)Attribute.GetCustomAttribute(type, typeof(SchemaAttribute));
+
+                if (attribute != null)
+                {
+                    var schema = (Schema)Assembly.GetExecutingAssembly().CreateInstance(type.FullName);
+
+                    schemas.Add(attribute.JC, schema);
+                }
+            }
+
+            return schemas;
+        }
+
+        /// <summary>
+        /// Returns null when there is no jurisdiction code or no schema is registered for it.
+        /// Callers then fall back to the generic rules.
+        /// </summary>
+        private Schema GetSchema()
+        {
+            var jc = JurisdictionCode;
+
+            if (string.IsNullOrEmpty(jc))
+            {
+                return null;
+            }
+
+            Schema schema;
+
+            if (!_schemas.TryGetValue(jc, out schema))
+            {
+                return null;
+            }
+
+            return schema;
+        }
+
+        /// <summary>
+        ///     Gets the first non-empty value of the given fields.
+        /// </summary>
+        /// <returns>The value found, or an empty string</returns>
+        internal string GetAnyValue(params string[] keys)
+        {
+            string value;
+
+            foreach (var key in keys)
+            {
+                if (_fields.TryGetValue(key, out value) && !string.IsNullOrEmpty(value))
+                {
+                    return value;
+                }
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// 	ANSI D-20 Q Field - Driver or holder full name. This is a ‘computed tag’ made from a concatenation of the
+        /// 	following fields, in the order presented:
+        /// <para>LAST_NAME or empty string if doesn’t exist</para>
+        /// <para>FIRST_NAME or empty string if doesn’t exist</para>
+        /// <para>SECOND_NAME or empty string if doesn’t exist</para>
+        /// <para>NAME_SUFFIX or empty string if doesn’t exist</para>
+        /// <para><br /></para>
+        /// </summary>
+        /// <returns>Last name of the person</returns>
+        protected string GetLastName()
+        {
+            // Name order depends on the format. When separators such as ',', '$' or '@' give
+            // several parts, the first part is the last name. When the name is split on spaces,
+            // the last name is taken as the third word, or the second if only two remain.
+            var sourceName = this.GetAnyValue("Name");
+
+            string value = string.Empty;
+            var schema = GetSchema();
+                        
+
+            if (schema != null && schema.LastName(this, ref value))
+            {
+                return value;
+            }
+
+            var name = sourceName.Split(new[] { ',', '$', '@' });
+
+            name = RemoveEmptyEntries(name, 3);
+            
+            if (name.Length > 1)
+            {
+                return name[0];
+            }
+            name = RemoveSuffix(sourceName).Trim().Split(new[] { ' ' });
+            name = RemoveEmptyEntries(name, 3);
+            if (name.Length > 2)
+            {
+                return name[2];
+            }
+
+            if (name.Length > 1)
+            {
+                return name[1];
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Drops empty entries and folds any entries beyond max-1 into the last slot, joined by
+        /// spaces. For example, with max 3, "A B C D" becomes ["A", "B", "C D"]. The result never
+        /// holds more than max items.
+        /// </summary>
+        private static string[] RemoveEmptyEntries(string[] name, int max)
+        {
+            var list = new List<string>(name);
+
+            list.RemoveAll((s) => string.IsNullOrEmpty(s));
+
+            if (list.Count > max)
+            {
+                var cnt = list.Count - max + 1;
+                var startAt = max - 1;
+                
+                var concat = string.Join(" ", list.ToArray(), startAt, cnt);
+                list.RemoveRange(startAt, cnt);
+                
+                list.Add(concat);
+            
+            }
+            
+
+
+            return list.ToArray();
+        }
+
+        /// <summary>
+        ///     Gets the first name of person from the Name field with trailing commas.
+        /// </summary>
+        /// <returns>First name of person</returns>
+        protected string GetFirstNameFromFullName()
+        {
+            var sourceName = this.GetAnyValue("Name");
+
+            if (string.IsNullOrEmpty(sourceName))
+            {
+                return string.Empty;
+            }
+
+            Schema scheme = GetSchema();
+
+            string value = string.Empty;
+
+            if (scheme != null && scheme.FirstName(this, ref value))
+            {
+                return value;
+            }
+
+            if (string.IsNullOrEmpty(sourceName))
+            {
+                return string.Empty;
+            }
+
+            var name = sourceName.Split(new[] { ',', '$', '@' });
+
+            name = RemoveEmptyEntries(name, 3);
+            
+            // With separators: three or more parts are read as last, first, middle. Exactly two
+            // parts give the first word of the second part.
+            if (name.Length > 2)
+            {
+                return name[1];
+            }
+
+            if (name.Length > 1)
+            {
+                name = name[1].Trim().Split(new[] { ' ' });
+
+                name = RemoveEmptyEntries(name, 3);
+                
+
+                return name[0];
+            }
+
+            // With no separator, the first word is the first name. An all-space name leaves the
+            // array empty and throws here.
+            name = sourceName.Split(new[] { ' ' });
+            
+            name = RemoveEmptyEntries(name, 3);
+            
+            return name[0];
+        }
+
+        /// <summary>
+        ///     Gets the first name of a person from the GivenName field with trailing commas or $ concatenation.
+        /// </summary>
+        /// <returns>First name of person</returns>
+        protected string GetFirstNameFromGivenName()
+        {
+            var names = this.GetAnyValue("GivenName").Trim().Split(nameSeparators);
+
+            names = RemoveEmptyEntries(names, 2);
+            
+
+            if (names.Length > 0)
+            {
+                return names[0];
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        ///     Gets the middle name of a person from the GivenName field with commas or $ concatenation.
+        /// </summary>
+        /// <returns>Middle name of person</returns>
+        protected string GetMiddleNameFromGivenName()
+        {
+            var names = this.GetAnyValue("GivenName").Trim().Split(nameSeparators);
+            names = RemoveEmptyEntries(names, 2);
+
+
+            // The middle name is the second item only when GivenName splits into two parts.
+            // RemoveEmptyEntries with max 2 folds every later part into that second item.
+            if (names.Length == 2)
+
+            {
+                return names[1];
+            }
+
+            return string.Empty;
+        }
+
+
+        public Type ParserType
+        {
+            get { return _parserType; }
+            set { _parserType = value; }
+        }
+
+        /// <summary>
+        ///     Gets the middle name of someone from the Name field with commas and dollar signs connating the results.
+        /// </summary>
+        /// <returns>The middle name of the person</returns>
+        protected string GetMiddleNameFromFullName()
+        {
+            var sourceName = this.GetAnyValue("Name");
+            string value="";
+
+            Schema scheme = GetSchema();
+
+            if (scheme != null && scheme.MiddleName(this, ref value))
+            {
+                return value;
+            }
+
+            var name = sourceName.Split(new[] { ',', '$', '@' });
+            name = RemoveEmptyEntries(name, 3);
+            
+
+            if (name.Length > 2)
+            {
+                return name[2];
+            }
+
+            if (name.Length > 1)
+            {
+                // With only two separator parts, the whole name is split on all separators, and
+                // the last token counts as the middle name when there are more than two.
+                name = sourceName.Trim().Split(nameSeparators);
+                name = RemoveEmptyEntries(name, int.MaxValue);
+                if (name.Length > 2)
+                {
+                    return name[name.Length - 1];
+                }
+            }
+            else
+            {
+                var newSourceName = RemoveSuffix(this.GetAnyValue("Name")).Trim();
+              
+                name = newSourceName.Split(new[] { ' ' });
+                name = RemoveEmptyEntries(name, 3);
+                if (name.Length > 2)
+                {
+                    return name[1];
+                }
+            }
+
+            return string.Empty;
+        }
+
+        #endregion
+
+        public string DocumentType { get { 
+                return GetDocumentType();
+        } }
+
+        private string GetDocumentType()
+        {
+            var val = GetAnyValue("DTYPE");
+
+            return val;
+        }
+
+        public string CountryCode
+        {
+            get
+                {
+                // Country is read twice and re-derived each time. A country text that cannot be
+                // converted is returned as it stands if the converter accepts it as a valid code.
+                var alpha3 = ISO3166Alpha3Converter.ToCode(Country);
+                
+                if (string.IsNullOrEmpty(alpha3) && !string.IsNullOrEmpty(Country) && ISO3166Alpha3Converter.IsValid(Country))
+                    {
+                    return Country;
+                    }
+                
+                return alpha3;
+                }
+        }
+
+       
+    }
+}
+
+namespace SELVARIA.Schemas
+{
+    /// <summary>
+    /// 	State specific quirks will derive from this interface. 
+    /// </summary>
+    internal abstract class Schema
+    {
+        public virtual bool LicenseNumber(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+
+        public virtual bool FullName(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+
+        public virtual bool FirstName(IdentityCardPresenter proxy, ref string fn)
+        {
+            return false;
+        }
+        public virtual bool LastName(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+
+        public virtual bool MiddleName(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+        public virtual bool NameSuffix(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+        public virtual bool NamePrefix(IdentityCardPresenter proxy, ref string result)
+        {
+            return false;
+        }
+        /// <summary>
+        /// Maps a two-digit code from 1 to 26 to a single capital letter by adding 64, so "01"
+        /// becomes 'A' (65) and "26" becomes 'Z' (90). Any text that is shorter than two
+        /// characters, is not an integer, or falls outside 1..26 comes back unchanged.
+        /// </summary>
+        protected string Convert(string text)
+        {
+            // A two digit number from 1 to 26 stands for a letter: adding 64
+            // gives back the original ASCII character.
+
+            if (text.Length < 2)
+            {
+                return text;
+            }
+            int val;
+
+            try
+            {
+                val = int.Parse(text);
+            }
+            catch (Exception)
+            {
+                return text;
+            }
+
+            if (val < 1 || val > 26)
+            {
+                return text;
+            }
+
+            // The value is already known to be within 1..26 here, so val + 64 always falls in
+            // 'A'..'Z'.
+            text = System.Convert.ToChar(val + 64).ToString();
+
+            return text;
+
+        }
+
+        /// <summary>
+        /// Removes all whitespace, not just leading and trailing space, so license numbers compare
+        /// as one continuous string of characters.
+        /// </summary>
+        protected string Trim(string number)
+        {
+            return Regex.Replace(number, "\\s", "");
+        }
+
+        public virtual bool Address1(IdentityCardPresenter proxy, ref string result)
+        {
+                return false;
+        }
+    }
+
+    [SchemaAttribute("MD")]
+    internal class Maryland : Schema
+    {
+        public override bool LicenseNumber(IdentityCardPresenter proxy, ref string id)
+        {
+            id = Trim(proxy.GetAnyValue("LicenseNumber", "CustomerIdNumber"));
+
+            if (id.Length < 13)
+            {
+                return false;
+            }
+
+            // Maryland numbers of 13 or more characters begin with a two-digit code that Convert
+            // turns into a letter, so "12..." becomes "L...". The true return value is ignored by
+            // LicenseNumber, which always uses the id that is written back.
+            id = Convert(id.Substring(0, 2)) + id.Substring(2, id.Length - 2);
+
+            return true;
+        }
+    }
+
+    [SchemaAttribute("CO")]
+    internal class Colorado : Schema
+    {
+        public override bool LicenseNumber(IdentityCardPresenter proxy, ref string id)
+        {
+            id = Trim(proxy.GetAnyValue("LicenseNumber", "CustomerIdNumber"));
+
+            if(id.Length <2)
+                return false;
+
+            // Colorado applies the letter conversion only to numbers of 2 to 8 characters. Longer
+            // ids are still written back with their whitespace removed, even when false is
+            // returned.
+            if (id.Length < 9)
+            {
+                id = Convert(id.Substring(0, 2)) + id.Substring(2, id.Length - 2);
+
+                return true;
+            }
+
+            return false;
+        }
+
+        public override bool FirstName(IdentityCardPresenter proxy, ref string fn)
+        {
+            // These name overrides apply only when ParserType is set to that attribute type.
+            // Otherwise the base behaviour is used.
+            if(proxy.ParserType == typeof(AamvaPDF417ParserAttribute))
+            {
+            var s = proxy.GetAnyValue("FirstName").Trim();
+                  
+            var m = proxy.GetAnyValue("Name").Trim();
+            
+            m = IdentityCardPresenter.RemoveSuffix(m);
+
+            if (string.IsNullOrEmpty(s))
+            {
+                var n = m.Split(new[] { ',', '$', '@', ' ' });
+                           s = n[0].Trim(IdentityCardPresenter.nameSeparators);
+
+            }
+            fn = s;
+            return true;
+            }
+            return base.FirstName(proxy, ref fn);
+        }
+
+        public override bool LastName(IdentityCardPresenter proxy, ref string ln)
+        {
+            if(proxy.ParserType == typeof(AamvaPDF417ParserAttribute))
+            {
+            var s = proxy.GetAnyValue("LastName").Trim();
+                  
+            var m = proxy.GetAnyValue("Name").Trim();
+            
+            m = IdentityCardPresenter.RemoveSuffix(m).Trim(IdentityCardPresenter.nameSeparators);
+
+            if (string.IsNullOrEmpty(s))
+            {
+                var n = m.Split(new[] { ',', '$', '@', ' ' });
+                           // The last token after the suffix is removed is taken as the last name,
+                           // which suits names written first-name first.
+                           s = n[n.Length - 1].Trim(IdentityCardPresenter.nameSeparators);
+
+            }
+            ln = s;
+            return true;
+            }
+            return base.LastName(proxy, ref ln);
+        }
+
+        public override bool MiddleName(IdentityCardPresenter proxy, ref string mn)
+        {
+              if(proxy.ParserType == typeof(AamvaPDF417ParserAttribute))
+            {
+            var s = proxy.GetAnyValue("MiddleName").Trim();
+                  
+            var m = proxy.GetAnyValue("Name").Trim();
+            
+            m = IdentityCardPresenter.RemoveSuffix(m).Trim(IdentityCardPresenter.nameSeparators);
+
+            if (string.IsNullOrEmpty(s))
+            {
+                var n = m.Split(new[] { ',', '$', '@', ' ' });
+
+                if (n.Length > 2)
+                {
+                           s = n[1].Trim(IdentityCardPresenter.nameSeparators);
+                    }
+                }
+                mn = s;
+                return true;
+            }
+            return base.LastName(proxy, ref mn);
+        }
+    }
+
+    [SchemaAttribute("CA")]
+    internal class California : Schema
+    {
+        public override bool LicenseNumber(IdentityCardPresenter proxy, ref string id)
+        {
+            id = Trim(proxy.GetAnyValue("LicenseNumber", "CustomerIdNumber"));
+
+            if (id.Length < 8)
+            {
+                return false;
+            }
+
+            // California numbers of 8 or more characters have the letter conversion applied to
+            // their first two characters.
+            id = Convert(id.Substring(0, 2)) + id.Substring(2, id.Length - 2);
+
+            return true;
+        }
+    }
+
+    //
+    // Arizona
+    //
+    [SchemaAttribute("AZ")]
+    internal class Arizona : Schema
+    {
+        public override bool LicenseNumber(IdentityCardPresenter proxy, ref string id)
+        {
+            id = Trim(proxy.GetAnyValue("LicenseNumber", "CustomerIdNumber"));
+
+            if (id.Length < 9)
+            {
+                return false;
+            }
+
+            // Arizona converts only numbers that are exactly 10 characters long. Any id of nine or
+            // more characters is still written back with its whitespace removed.
+            if (id.Length == 10)
+            {
+                id = Convert(id.Substring(0, 2)) + id.Substring(2, id.Length - 2);
+                return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using AG.Zones;
+
+namespace SELVARIA.Schemas
+{
+	/// <summary>
+	/// Nunavut uses the Canada schema unchanged.
+	/// </summary>
+	[Schema("NU")]
+	class Nunavut : Canada
+	{
+		public Nunavut()
+			: base()
+		{
+		}
+	}
+
+}
