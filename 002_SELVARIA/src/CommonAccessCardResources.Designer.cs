@@ -26,7 +26,7 @@ namespace SELVARIA {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("AG.CommonAccessCardResources", typeof(CommonAccessCardResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SELVARIA.CommonAccessCardResources", typeof(CommonAccessCardResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -59,7 +59,7 @@ namespace SELVARIA.AamvaPDF417
                 ParseFields(optional, false);
                 --Debug.IndentLevel;
 
-                return new ParserResult(new Schemas.IdentityCardPresenter(_fields), _fields.Keys, _failed);
+                return new ParserResult(new IdentityCardPresenter(_fields), _fields.Keys, _failed);
             }
             catch (ParserException ex)
             {

@@ -87,7 +87,7 @@ namespace SELVARIA.AamvaPDF417
 		/// The header is 19 characters: '@', three separator characters, a five-character file
 		/// type, a six-digit IIN, two version digits and two entry-count digits.
 		/// </summary>
-		public V02_noJC() : base(header_lenght: 19, aamva_version_number: 2) { }
+		public V02_noJC() : base(19, 2) { }
 
 		void ParseFields(Dictionary<string, string> codes, bool mandatory)
 		{

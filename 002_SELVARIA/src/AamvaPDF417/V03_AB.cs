@@ -151,7 +151,7 @@ namespace SELVARIA.AamvaPDF417
 			}
 		}
 
-		public V03_AB() : base(header_lenght: 21, aamva_version_number: 3) { }
+		public V03_AB() : base(21, 3) { }
 
 		void ParseFields(Dictionary<string, string> codes, bool mandatory)
 		{

@@ -17,7 +17,7 @@ namespace SELVARIA.AamvaPDF417
 		private int jurisdiction_version_number;
 
 		public V03_SL()
-			: base(header_length: 21, aamva_version_number: 3)
+			: base(21, 3)
 		{
 		}
 

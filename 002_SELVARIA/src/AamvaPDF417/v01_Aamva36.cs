@@ -89,7 +89,7 @@ namespace SELVARIA.AamvaPDF417
 			}
 		}
 
-		public V01_Aamva36() : base(header_lenght: 16, aamva_version_number: 0) { }
+		public V01_Aamva36() : base(16, 0) { }
 
 		void ConvertDates()
 		{

@@ -223,6 +223,6 @@ namespace SELVARIA.AamvaPDF417
 		/// <summary>
 		/// The header is 17 characters, one more than in the plain AAMVA36 parser.
 		/// </summary>
-		public V01_Aamva36_NC() : base(header_lenght: 17, aamva_version_number: 0) { }
+		public V01_Aamva36_NC() : base(17, 0) { }
 	}
 }

@@ -10,7 +10,7 @@ namespace SELVARIA.HealthCard
     /// </summary>
     [HealthCardParser("Health Card", Priority = 1,
     Guid = "{388C5B41-3587-49DA-AFE3-FC24B2EBBDFB}")]
-    sealed class HealthCardStripe01_3T : HealthCardStipeBase, IParser
+    sealed class HealthCardStripe01_3T : MagneticStripe.AamvaStipeBase, IParser
     {
         #region SUBPARSER IMPLEMENTATION
 

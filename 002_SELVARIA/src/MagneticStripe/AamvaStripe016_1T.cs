@@ -1,5 +1,3 @@
-using AG.Resources.Strings;
-using ms.extensions;
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;

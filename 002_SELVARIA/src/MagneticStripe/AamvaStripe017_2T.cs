@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using AG.Diagnostics;
 
 namespace SELVARIA.MagneticStripe
 {

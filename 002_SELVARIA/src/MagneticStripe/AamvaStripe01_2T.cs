@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using AG.Resources.Strings;
-using ms.extensions;
 
 namespace SELVARIA.MagneticStripe
 {

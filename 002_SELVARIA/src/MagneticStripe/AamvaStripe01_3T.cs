@@ -1,8 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
-using AG.Resources.Strings;
-using ms.extensions;
 
 
 namespace SELVARIA.MagneticStripe

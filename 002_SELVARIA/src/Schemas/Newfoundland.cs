@@ -1,5 +1,4 @@
 using System;
-using AG.Diagnostics;
 
 namespace SELVARIA.Schemas
 {

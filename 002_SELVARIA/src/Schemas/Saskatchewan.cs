@@ -1,4 +1,3 @@
-using AG.Zones;
 
 
 namespace SELVARIA.Schemas

@@ -5,11 +5,11 @@ namespace SELVARIA.Schemas
     /// <summary>
     /// These jurisdictions add nothing and use the Canada licence-number rules.
     /// </summary>
-    [SchemaAttributeAttribute(UsConstants.Jurisdiction.Quebec)]
+    [SchemaAttribute(UsConstants.Jurisdiction.Quebec)]
     class Quebec : Canada
     { }
 
-    [SchemaAttributeAttribute(UsConstants.Jurisdiction.PrinceEdwardIsland)]
+    [SchemaAttribute(UsConstants.Jurisdiction.PrinceEdwardIsland)]
     class PrinceEdwardIsland : Canada
     { }
 }

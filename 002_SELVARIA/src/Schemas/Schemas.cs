@@ -1,10 +1,9 @@
 using SELVARIA.AamvaPDF417;
-using ms.extensions;
 using System;
 
 namespace SELVARIA.Schemas
 {
-    [SchemaAttributeAttribute( UsConstants.Jurisdiction.Wisconsin )]
+    [SchemaAttribute( UsConstants.Jurisdiction.Wisconsin )]
     class Wisconsin : Schema
     {
         /// <summary>
@@ -25,7 +24,7 @@ namespace SELVARIA.Schemas
         }
     }
 
-    [SchemaAttributeAttribute( UsConstants.Jurisdiction.Florida )]
+    [SchemaAttribute( UsConstants.Jurisdiction.Florida )]
     class Florida : Schema
     {
         /// <summary>
