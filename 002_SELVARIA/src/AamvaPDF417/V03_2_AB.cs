@@ -38,6 +38,7 @@ namespace SELVARIA.AamvaPDF417
         public ParserResult Parse(string normalizedText, string scannedText)
         {
             _fields = new Dictionary<string, string>();
+            _failed = new List<string>();
             fields_desc = new Dictionary<string, string>();
             found_bar_codes = new Dictionary<string, string>();
 

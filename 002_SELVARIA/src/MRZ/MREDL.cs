@@ -107,8 +107,8 @@ namespace SELVARIA.MRZ
 
         private void ParseNationality()
         {
-            // Three characters at positions 14-16 of track 1, with '<' fillers turned into spaces.
-            Match m = Regex.Match(_track1, @"^.{14}(?<cc>[\w\<]{3})");
+            // Three characters at positions 15-17 of track 2, with '<' fillers turned into spaces.
+            Match m = Regex.Match(_track2, @"^.{15}(?<cc>[\w\<]{3})");
             if (m.Success)
             {
                 var cc = m.Groups["cc"].Value.Replace("<", " ");

@@ -82,8 +82,8 @@ namespace SELVARIA.MRZ
 
 		void ParseNationality()
 		{
-			var rx_vizFields = new Regex(@"^.{14}(?<cc>[\w\<]{3})");
-			var m = rx_vizFields.Match(_track1);
+			var rx_vizFields = new Regex(@"^.{10}(?<cc>[\w\<]{3})");
+			var m = rx_vizFields.Match(_track2);
 			if (m.Success)
 			{
 				var cc = m.Groups["cc"].Value.Replace("<", " ");

@@ -118,9 +118,9 @@ namespace SELVARIA.MRZ
 		{
 
 
-			var match = Regex.Match(_track1, @"^" +
-				// .{14} 
-										 @".{14}" +
+			var match = Regex.Match(_track2, @"^" +
+				// .{15} 
+										 @".{15}" +
 										 // (?<cc>[\w\<]{3})
 										 @"(?<cc>[\w\<]{3})");
 			if (match.Success)

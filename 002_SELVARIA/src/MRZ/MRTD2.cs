@@ -106,8 +106,8 @@ namespace SELVARIA.MRZ
 
 		private void ParseNationality()
 		{
-			// ^.{14}(?<cc>[\w\<]{3})
-			var match = Regex.Match(_track1, @"^.{14}(?<cc>[\w\<]{3})");
+			// ^.{10}(?<cc>[\w\<]{3})
+			var match = Regex.Match(_track2, @"^.{10}(?<cc>[\w\<]{3})");
 			if (match.Success)
 			{
 				var cc = match.Groups["cc"].Value.Replace("<", " ");

@@ -83,7 +83,7 @@ namespace SELVARIA.MRZ
 
         private void ParseNationality()
         {
-            Match match = Regex.Match(_track1, @"^.{14}(?<cc>[\w\<]{3})");
+            Match match = Regex.Match(_track2, @"^.{10}(?<cc>[\w\<]{3})");
             if (match.Success)
             {
                 string cc = match.Groups["cc"].Value.Replace("<", " ");

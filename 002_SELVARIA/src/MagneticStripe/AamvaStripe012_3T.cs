@@ -178,9 +178,6 @@ namespace SELVARIA.MagneticStripe
             if ( _track3.Length >= 29 + 1 )
             {
                 var val = _track3.Substring( 29, 1 ).Trim();
-                // The value is added here and then added again when valid; adding the same key
-                // twice throws, and Parse turns that into null.
-                _fields.Add( AamvaFields.Gender, val );
                 if ( !string.IsNullOrEmpty( val ) && ValidateGender( val ) )
                 {
                     _fields.Add( AamvaFields.Gender, val );

@@ -65,9 +65,7 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseGender()
         {
-            // A length of 31 passes this test but makes _track3[31] throw, which the catch in
-            // Parse turns into a null result.
-            if (_track3.Length >= 31)
+            if (_track3.Length >= 32)
             {
                 var val = _track3[31].ToString().Trim();
                 if (!String.IsNullOrEmpty(val) && ValidateGender(val))
@@ -81,9 +79,8 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseHeight()
         {
-            // Reads columns 32 to 34; a track of 32 to 34 characters passes the test but makes
-            // Substring throw.
-            if (_track3.Length >= 32)
+            // Reads columns 32 to 34.
+            if (_track3.Length >= 35)
             {
                 var val = _track3.Substring(32, 3).Trim();
                 if (!String.IsNullOrEmpty(val) && ValidateHeigth(val))
@@ -95,9 +92,8 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseWeight()
         {
-            // Weight sits at columns 35 to 37, just after height; like the others, the bound check
-            // lets a short track throw.
-            if (_track3.Length >= 35)
+            // Weight sits at columns 35 to 37, just after height.
+            if (_track3.Length >= 38)
             {
                 var val = _track3.Substring(35, 3).Trim();
                 if (!String.IsNullOrEmpty(val) && ValidateWeight(val))
@@ -113,7 +109,7 @@ namespace SELVARIA.MagneticStripe
         /// </summary>
         protected override void ParseEyeColor()
         {
-            if (_track3.Length >= 41)
+            if (_track3.Length >= 44)
             {
                 var val = _track3.Substring(41, 3).Trim();
                 if (!String.IsNullOrEmpty(val) && ValidateEyeColor(val))
@@ -125,7 +121,7 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseHairColor()
         {
-            if (_track3.Length >= 38)
+            if (_track3.Length >= 41)
             {
                 var val = _track3.Substring(38, 3).Trim();
                 if (!String.IsNullOrEmpty(val) && ValidateHairColor(val))
@@ -140,7 +136,7 @@ namespace SELVARIA.MagneticStripe
         /// </summary>
         protected override void ParseEndorsements()
         {
-            if (_track3.Length >= 27)
+            if (_track3.Length >= 31)
             {
                 var val = _track3.Substring(27, 4).Trim();
                 if (!String.IsNullOrEmpty(val))
@@ -152,7 +148,7 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseRestrictions()
         {
-            if (_track3.Length >= 17)
+            if (_track3.Length >= 27)
             {
                 var val = _track3.Substring(17, 10).Trim();
                 if (!String.IsNullOrEmpty(val))
@@ -164,7 +160,7 @@ namespace SELVARIA.MagneticStripe
 
         protected override void ParseClass()
         {
-            if (_track3.Length >= 15)
+            if (_track3.Length >= 17)
             {
                 var val = _track3.Substring(15, 2).Trim();
                 if (!String.IsNullOrEmpty(val))

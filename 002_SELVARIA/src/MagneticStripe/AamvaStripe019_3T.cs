@@ -123,9 +123,9 @@ namespace SELVARIA.MagneticStripe
                         return;
                     case "88":
                         {
-                            // Code 88 joins the expiry year, the birth month and the digit 1, then
+                            // Code 88 joins the expiry year, the birth month and day 01, then
                             // adds one month if that parses.
-                            var ym = eyy + ydd + 1;
+                            var ym = eyy + ydd + "01";
                             if (DateTimeExtension.TryParseExact(ym, "yyyyMMdd", null, DateTimeStyles.None, out date))
                             {
                                 date = date.AddMonths(1);

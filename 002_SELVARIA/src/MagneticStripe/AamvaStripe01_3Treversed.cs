@@ -28,7 +28,7 @@ namespace SELVARIA.MagneticStripe
                 // Lines are split on CRLF, a double LF, CR or LF. Lines of one character or less
                 // and CR/LF-only lines are dropped, so blank lines do not shift track positions.
                 var tracks = Methods.CleanupTracks(Regex.Split(normalizedText, "\r\n|\n\n|\r|\n"));
-                if (!ValidateFormat(tracks.ToArray())) return null;
+                if (!ValidateFormat(new[] { tracks[2], tracks[1], tracks[0] })) return null;
 
                 // Tracks are stored in reverse: the third remaining line is track 1 and the first
                 // is track 3. Fewer than three lines throws, and the catch returns null.

@@ -115,9 +115,9 @@ namespace SELVARIA.MagneticStripe
                         return;
                     case "88":
                         // Code 88 builds the first of the birth month, then AddMonths(1) gives the
-                        // first of the following month, e.g. 2025 + "07" + 1 -> 20250701 ->
+                        // first of the following month, e.g. 2025 + "07" + "01" -> 20250701 ->
                         // 20250801.
-                        string full_date = _yyyy + _bmm + 1;
+                        string full_date = _yyyy + _bmm + "01";
                         if (DateTimeExtension.TryParseExact(full_date, "yyyyMMdd", null,
                                                              System.Globalization.DateTimeStyles.None, out date))
                         {
