@@ -54,6 +54,45 @@ namespace VSWebService.Core
     }
 
     /// <summary>
+    /// A scan kept offline; its dates are whole seconds since 1970-01-01 UTC.
+    /// </summary>
+    public sealed class UploadCardRequest : Request
+    {
+        public int LocalId { get; set; }
+        public int Age { get; set; }
+        public int DOB1970Ticks { get; set; }
+        public int ExpirationDate1970Ticks { get; set; }
+        public int TimeStamp1970Ticks { get; set; }
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string City { get; set; }
+        public string Comments { get; set; }
+        public string Email { get; set; }
+        public string FirstName { get; set; }
+        public string FullName { get; set; }
+        public string Gender { get; set; }
+        public string GroupComments { get; set; }
+        public string IIN { get; set; }
+        public string JurisdictionCode { get; set; }
+        public string LastName { get; set; }
+        public string LicenseNumber { get; set; }
+        public string Phone { get; set; }
+        public string PhotoBase64 { get; set; }
+        public string PostalCode { get; set; }
+        public string TracksString { get; set; }
+    }
+
+    public sealed class UpdateRequest : Request
+    {
+        public int CardId { get; set; }
+        public string Email { get; set; }
+        public string Phone { get; set; }
+        public string Comments { get; set; }
+        public int GroupId { get; set; }
+        public string GroupComments { get; set; }
+    }
+
+    /// <summary>
     /// NoAccess is 0, so an unset subscription field means no access rather than a trial.
     /// </summary>
     public enum SubscribtionEnum
