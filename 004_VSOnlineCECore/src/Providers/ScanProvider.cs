@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using SELVARIA;
-using DalviVia.CE.Net;
-using DalviVia.CE.Scanner;
+using IDScan.CE.Net;
+using IDScan.CE.Scanner;
 using VSOnlineCE.Core.VSOnlineService;
 using VSWebService.Core;
 using Settings = VSOnlineCE.Data.Settings;
@@ -291,7 +291,7 @@ namespace VSOnlineCE.Core.Providers
                     }
                     catch (WebException ex)
                     {
-                        if (Settings.NetworkMode != Data.NetworkMode.OnlinePreferred)
+                        if (Settings.NetworkMode != Data.NetworkMode.Online)
                         {
                             RestoreConnection.Start();
                         }

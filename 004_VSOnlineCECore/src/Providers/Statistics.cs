@@ -1,6 +1,7 @@
 using VSOnlineCE.Core.VSOnlineService;
 using VSOnlineCE.Data;
 using VSWebService.Core;
+using Settings = VSOnlineCE.Data.Settings;
 
 namespace VSOnlineCE.Core.Providers {
     /// <summary>
@@ -27,7 +28,7 @@ namespace VSOnlineCE.Core.Providers {
 
         public void IncrementTotal() {
             TotalCounterRequest request = RequestHelper.CreateWithCredentials<TotalCounterRequest>();
-            request.ChangeType = TotalCounterChangeType.ByOne;
+            request.ChangeType = TotalCounterChangeType.Increment;
             try {
                 TotalCounterResponse response = Client.ChangeTotal(request);
                 response.ValidateStatus();
@@ -35,7 +36,7 @@ namespace VSOnlineCE.Core.Providers {
                 TotalLevel = response.Statistics.TotalLevel;
             }
             catch (IDScan.CE.Net.WebException exception) {
-                if (Settings.Instance.NetworkMode != NetworkMode.Off) {
+                if (Settings.Instance.NetworkMode != NetworkMode.Offline) {
                     // An unknown total (-1) becomes 1, otherwise one is added: 5 becomes 6.
                     TotalCounts = TotalCounts > -1 ? TotalCounts + 1 : 1;
                 }
@@ -49,7 +50,7 @@ namespace VSOnlineCE.Core.Providers {
 
         public void DecrementTotal() {
             TotalCounterRequest request = RequestHelper.CreateWithCredentials<TotalCounterRequest>();
-            request.ChangeType = TotalCounterChangeType.Add;
+            request.ChangeType = TotalCounterChangeType.Decrement;
             try {
                 TotalCounterResponse response = Client.ChangeTotal(request);
                 response.ValidateStatus();
@@ -57,7 +58,7 @@ namespace VSOnlineCE.Core.Providers {
                 TotalLevel = response.Statistics.TotalLevel;
             }
             catch (IDScan.CE.Net.WebException exception) {
-                if (Settings.Instance.NetworkMode != NetworkMode.Off) {
+                if (Settings.Instance.NetworkMode != NetworkMode.Offline) {
                     TotalCounts -= 1;
                 }
                 else {

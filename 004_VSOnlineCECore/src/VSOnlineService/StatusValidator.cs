@@ -12,6 +12,11 @@ namespace VSOnlineCE.Core.VSOnlineService
             Validate(response != null ? response.Status: string.Empty);
         }
 
+        public static void ValidateStatus(this Response response)
+        {
+            Validate(response);
+        }
+
         /// <summary>
         /// Only the exact text "Success" passes. Known server messages become short
         /// VsOnlineException texts, which ScanProvider.Read passes on as the inner exception. Any
@@ -19,27 +24,27 @@ namespace VSOnlineCE.Core.VSOnlineService
         /// </summary>
         public static void Validate(string status)
         {
-            if (status == "Success")
+            if (status == StatusNames.Success)
             {
                 return;
             }
-            if (status == "Could not connect to the VeriScan cloud server.\nPlease verify your login and password.\nIf you need further assistance please call 1-800-555-0100 or send email to support@vendor.example\nVisit www.vendor.example/VSOnline for registration and product information")
+            if (status == StatusNames.AccessDenied)
             {
                 throw new VsOnlineException("Login Name and/or Password do not match. Please verify.");
             }
-            if (status == "Card unrecognized")
+            if (status == StatusNames.CardUnrecognized)
             {
                 throw new VsOnlineException("Card is unrecognized.");
             }
-            if( status == "Account is Inactive, please contact vendor.example")
+            if( status == StatusNames.CustomerDeactivated)
             {
                 throw new VsOnlineException("Customer is deactivated.");
             }
-            if (status == "The Device has been deactivated, please contact your account administrator.")
+            if (status == StatusNames.DeviceDeactivated)
             {
                 throw new VsOnlineException("Device is deactivated.");
             }
-            if( status == "Your Subscription to VeriScan Online has expired. Please contact vendor.example billing department to renew.")
+            if( status == StatusNames.SubscriptionExpired)
             {
                 throw new VsOnlineException("Subscription is expired.");
             }
