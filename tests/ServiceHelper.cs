@@ -26,7 +26,11 @@ namespace VSOnlineCE.Tests
         /// </summary>
         public static WebService Start(bool subscribed)
         {
-            int port = FreePort();
+            return Start(subscribed, FreePort());
+        }
+
+        public static WebService Start(bool subscribed, int port)
+        {
             var service = new WebService(port, Login, Password, Path.Combine(Data.Application.GetStartupPath(), "service-data.xml"));
             if (subscribed)
             {
@@ -44,9 +48,11 @@ namespace VSOnlineCE.Tests
         /// <summary>
         /// Points the client at a port where nothing listens.
         /// </summary>
-        public static void Unreachable()
+        public static int Unreachable()
         {
-            Client.BaseAddress = "http://127.0.0.1:" + FreePort() + "/";
+            int port = FreePort();
+            Client.BaseAddress = "http://127.0.0.1:" + port + "/";
+            return port;
         }
 
         /// <summary>

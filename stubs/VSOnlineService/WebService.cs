@@ -251,6 +251,12 @@ namespace VSOnlineService.StandIn
                 ScanTime = FromUnixSeconds(request.TimeStamp1970Ticks).Value.ToLocalTime(),
                 Age = (byte)request.Age
             };
+            if (!string.IsNullOrEmpty(request.TracksString))
+            {
+                // The offline request has no middle name: it is read from the text as scanned.
+                IdentityCardPresenter parsed = CommonParser.Parse(request.TracksString).GetIdentityCardPresenter();
+                card.MiddleName = parsed != null ? parsed.MiddleName : null;
+            }
             card.SharedInfo = GetGroupNames(card.LicenseNumber);
             _cards.Add(card);
             if (_data.Settings.AutoincrementTotalCounter)

@@ -1,6 +1,7 @@
 // The local store of scans made offline: one SQLite table in a file beside the program.
 using System;
 using System.IO;
+using System.Text;
 using System.Xml.Serialization;
 using Mono.Data.Sqlite;
 using VSWebService.Core;
@@ -88,7 +89,8 @@ namespace VSOnlineCE.Core.Providers
         }
 
         /// <summary>
-        /// The oldest stored scan with its photo and notes, LocalId set to its row; null when none.
+        /// The oldest stored scan with its photo and notes, LocalId set to its row and the tracks
+        /// decoded; null when none.
         /// </summary>
         public UploadCardRequest GetNextScan()
         {
@@ -104,6 +106,9 @@ namespace VSOnlineCE.Core.Providers
                     }
                     var request = (UploadCardRequest)new XmlSerializer(typeof(UploadCardRequest)).Deserialize(new StringReader(reader.GetString(1)));
                     request.LocalId = reader.GetInt32(0);
+                    // Stored Base64 of UTF-16 by CardStoringProvider; uploaded as read.
+                    byte[] tracks = Convert.FromBase64String(request.TracksString);
+                    request.TracksString = Encoding.Unicode.GetString(tracks, 0, tracks.Length);
                     request.PhotoBase64 = reader.IsDBNull(2) ? null : reader.GetString(2);
                     if (reader.GetInt32(6) != 0)
                     {
