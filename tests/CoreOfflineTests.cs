@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Xml.Serialization;
 using VSOnlineCE.Core;
 using VSOnlineCE.Core.VSOnlineService;
@@ -138,6 +139,9 @@ namespace VSOnlineCE.Tests
             Assert.True(Client.Online);
             Assert.Equal(0, _provider.GetOfflineCards());
             Assert.Equal("SMITH", _service.Cards[0].LastName);
+            // The upload ends with a state update: let it reach the service before it stops, so no
+            // retry outlives this test.
+            Thread.Sleep(1000);
         }
     }
 }

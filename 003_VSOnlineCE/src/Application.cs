@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
+using IDScan.CE;
 using IDScan.CE.Windows;
 using IDScan.CE.Windows.Forms;
 using IDScan.CE.Windows.IoC;
@@ -214,7 +215,7 @@ namespace VSOnlineCE
         {
             string[] paths = new string[]
                     {
-
+                        Data.Application.GetPicturesPath()
                     };
 
             foreach (var path in paths)

@@ -32,6 +32,9 @@ namespace VSOnlineCE.Core
         public DateTime? ExpirationDate { get { return _card.ExpirationDate; } }
         public string GroupName { get { return _card.GroupName; } }
         public string GroupComments { get { return _card.GroupComments; } }
+        public string Gender { get { return _card.Gender; } }
+        public DateTime ScanTime { get { return _card.ScanTime; } }
+        public int? GroupId { get { return _card.GroupId; } }
 
         /// <summary>
         /// The licence number.

@@ -1,6 +1,7 @@
 // Creates the core's services for the program's service locator; Application.cs registers these
 // methods by name.
 using System.IO;
+using IDScan.CE.Camera;
 using IDScan.CE.Scanner;
 using VSOnlineCE.Core.Providers;
 
@@ -34,6 +35,11 @@ namespace VSOnlineCE.Core
         public static IConnectionService CreateConnectionService()
         {
             return new ConnectionService();
+        }
+
+        public static ICamera CreateCamera()
+        {
+            return new FolderCamera();
         }
     }
 }

@@ -30,3 +30,16 @@ void *GetForegroundWindow(void)
 {
 	return NULL;
 }
+
+/* coredll.dll: there is no sound device here; the sound counts as played. */
+int PlaySound(const void *sound, void *module, int flags)
+{
+	return 1;
+}
+
+/* aygshell.dll: the touch screen stand-in answers every gesture check as a tap-and-hold
+   (GN_CONTEXTMENU), so the caller opens its context menu. */
+int SHRecognizeGesture(void *info)
+{
+	return 1000;
+}

@@ -7,7 +7,6 @@ using IDScan.CE;
 using IDScan.CE.Windows;
 using IDScan.CE.Windows.Controls;
 using IDScan.CE.Windows.IoC;
-using IDScan.CE.Windows.Events;
 using IDScan.CE.Windows.Forms;
 
 using VSOnlineCE.Core;
@@ -15,6 +14,7 @@ using VSOnlineCE.Groups;
 using VSOnlineCE.Data;
 
 namespace VSOnlineCE.History {
+	using Settings = VSOnlineCE.Data.Settings;
 	internal class HistoryWindow : LayoutWindow {
 		#region Constants
 		/// <summary>

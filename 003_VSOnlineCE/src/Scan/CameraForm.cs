@@ -3,16 +3,16 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using IDScan.CE;
-using IDScan.CE.DataManagers;
 using IDScan.CE.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using IDScan.CE.Camera;
 using VSOnlineCE.Core;
 using VSOnlineCE.Data;
-using Application = VSOnlineCE.Data.Application;
 
 namespace VSOnlineCE.Scan
 {
+    using Application = VSOnlineCE.Data.Application;
+    using Settings = VSOnlineCE.Data.Settings;
     /// <summary>
     /// Display a CameraForm
     /// </summary>

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using IDScan.CE;
 using IDScan.CE.Net;
 using IDScan.CE.Camera;
-using IDScan.CE.Core;
 using IDScan.CE.Windows.IoC;
 using IDScan.CE.Reflection;
 using IDScan.CE.Windows.Controls;
@@ -16,11 +15,12 @@ using VSOnlineCE.Data;
 using VSOnlineCE.Core.Providers;
 using VSOnlineCE.Groups;
 using VSOnlineCE.Settings;
-using VSOnlineCE.Core.Network;
 using MessageBox = System.Windows.Forms.MessageBox;
+using VSOnlineService = VSOnlineCE.Core.VSOnlineService;
 
 namespace VSOnlineCE.Scan
 {
+	using Settings = VSOnlineCE.Data.Settings;
 	internal class ScanWindow: IDScan.CE.Windows.LayoutWindow
 	{
 		/// <summary>

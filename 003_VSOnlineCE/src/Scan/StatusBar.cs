@@ -6,9 +6,11 @@ using IDScan.CE.Win32.Interop;
 using IDScan.CE.Windows.Controls;
 using VSOnlineCE.Core;
 using VSOnlineCE.Data;
+using VSOnlineService = VSOnlineCE.Core.VSOnlineService;
 
 namespace VSOnlineCE.Scan
 {
+    using Settings = VSOnlineCE.Data.Settings;
     public partial class StatusBar : UserControl
     {
         #region Events

@@ -4,7 +4,6 @@ namespace VSOnlineCE.Settings
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using DalviVia.CE.Windows.Themes.Lightweight;
 	using Microsoft.WindowsCE.Forms;
 	using VSOnlineCE.Properties;
 
@@ -15,8 +14,8 @@ namespace VSOnlineCE.Settings
 		/// </summary>
 		private IContainer components;
 
-		private DalviVia.CE.Windows.Controls.ImageTextButton buttonOK;
-		private DalviVia.CE.Windows.Controls.ImageTextButton buttonCancel;
+		private IDScan.CE.Windows.Controls.ImageTextButton buttonOK;
+		private IDScan.CE.Windows.Controls.ImageTextButton buttonCancel;
 		private TabControl tabControl1;
 		private TabPage tabPageGeneral;
 		private CheckBox checkBoxOpenOnStartup;
@@ -41,8 +40,8 @@ namespace VSOnlineCE.Settings
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.buttonOK = new DalviVia.CE.Windows.Controls.ImageTextButton();
-			this.buttonCancel = new DalviVia.CE.Windows.Controls.ImageTextButton();
+			this.buttonOK = new IDScan.CE.Windows.Controls.ImageTextButton();
+			this.buttonCancel = new IDScan.CE.Windows.Controls.ImageTextButton();
 			this.tabPageSecurity = new System.Windows.Forms.TabPage();
 			this.buttonVerify = new System.Windows.Forms.Button();
 			this.label1 = new System.Windows.Forms.Label();

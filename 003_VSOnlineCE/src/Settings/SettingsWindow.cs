@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
-using DalviVia.CE;
-using DalviVia.CE.Windows;
-using DalviVia.CE.Windows.IoC;
-using DalviVia.CE.Windows.Themes;
-using DalviVia.CE.Windows.Themes.Lightweight;
+using IDScan.CE;
+using IDScan.CE.Windows;
+using IDScan.CE.Windows.IoC;
 using VSOnlineCE.Core;
 using VSOnlineCE.Data;
 using VSOnlineCE.Properties;
@@ -180,7 +178,7 @@ namespace VSOnlineCE.Settings
 			Enabled = false;
 			labelVerify.Visible = true;
 			// Without this the label would not show until the call returns.
-			DalviVia.CE.Windows.Application.DoEvents();
+			IDScan.CE.Windows.Application.DoEvents();
 			try
 			{
 				string userName = textBoxLogin.Text;
