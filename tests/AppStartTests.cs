@@ -20,7 +20,7 @@ namespace VSOnlineCE.Tests
             {
                 Form settings = UiHelper.WaitForForm("SettingsWindow");
                 Assert.False(Data.Settings.Instance.IsFirstStart);
-                UiHelper.Click(settings, "Cancel");
+                UiHelper.Dismiss(settings, "Cancel");
                 Form main = UiHelper.WaitForForm("MainWindow");
 
                 foreach (string[] window in new[] {
@@ -35,13 +35,12 @@ namespace VSOnlineCE.Tests
                 }
 
                 UiHelper.Click(main, "Exit");
-                UiHelper.Click(UiHelper.WaitForForm("MessageBoxForm"), "No");
-                Thread.Sleep(500);
+                UiHelper.Dismiss(UiHelper.WaitForForm("MessageBoxForm"), "No");
                 Assert.True(program.IsAlive);
                 Assert.True(UiHelper.Get(main, () => main.Visible));
 
                 UiHelper.Click(main, "Exit");
-                UiHelper.Click(UiHelper.WaitForForm("MessageBoxForm"), "Yes");
+                UiHelper.Dismiss(UiHelper.WaitForForm("MessageBoxForm"), "Yes");
                 Assert.True(program.Join(10000));
                 Assert.EndsWith("Log terminated." + System.Environment.NewLine, File.ReadAllText(IDScan.CE.Log.FileName));
             }

@@ -41,7 +41,12 @@ namespace VSOnlineCE.Tests
             Client.Online = true;
             Data.Settings.Instance.Login = Login;
             Data.Settings.Instance.Password = Password;
-            Data.Settings.Instance.NetworkMode = Data.NetworkMode.Auto;
+            Data.Settings settings = Data.Settings.Instance;
+            settings.NetworkMode = Data.NetworkMode.Auto;
+            settings.HideScansEnabled = false;
+            settings.HideCounterButtons = false;
+            settings.DisplayAddress = true;
+            settings.DisplayId = true;
             return service;
         }
 

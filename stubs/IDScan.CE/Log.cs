@@ -71,7 +71,7 @@ namespace IDScan.CE
         {
             get
             {
-                System.Reflection.Assembly entry = System.Reflection.Assembly.GetEntryAssembly();
+                System.Reflection.Assembly entry = Reflection.Assembly.GetEntryAssembly();
                 return entry != null ? entry.GetName().Name : AppDomain.CurrentDomain.FriendlyName;
             }
         }
@@ -90,9 +90,17 @@ namespace IDScan.CE.Reflection
     /// </summary>
     public static class Assembly
     {
+        /// <summary>
+        /// The assembly of the running Application&lt;T&gt;'s windows, set when it starts.
+        /// </summary>
+        internal static System.Reflection.Assembly Program;
+
+        /// <summary>
+        /// The program's assembly: the one whose application is running, else the process's.
+        /// </summary>
         public static System.Reflection.Assembly GetEntryAssembly()
         {
-            return System.Reflection.Assembly.GetEntryAssembly();
+            return Program ?? System.Reflection.Assembly.GetEntryAssembly();
         }
     }
 }

@@ -63,7 +63,10 @@ namespace IDScan.CE.Camera
                     {
                         graphics.Clear(Color.White);
                     }
-                    picture.Save(Path.Combine(_path, _fileName + ".jpg"), ImageFormat.Jpeg);
+                    using (FileStream file = File.Create(Path.Combine(_path, _fileName + ".jpg")))
+                    {
+                        picture.Save(file, ImageFormat.Jpeg);
+                    }
                 }
             }
             catch (Exception)

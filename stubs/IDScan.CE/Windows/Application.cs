@@ -45,6 +45,7 @@ namespace IDScan.CE.Windows
         {
             System.Windows.Forms.Application.EnableVisualStyles();
             Windows.WindowManager.Current = _windowManager;
+            Reflection.Assembly.Program = typeof(T).Assembly;
             AddServices(_services);
             BeforeApplicationRun();
             var root = (T)System.Activator.CreateInstance(typeof(T), new object[] { ServiceLocator, null });
