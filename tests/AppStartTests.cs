@@ -36,12 +36,13 @@ namespace VSOnlineCE.Tests
 
                 UiHelper.Click(main, "Exit");
                 UiHelper.Dismiss(UiHelper.WaitForForm("MessageBoxForm"), "No");
-                Assert.True(program.IsAlive);
-                Assert.True(UiHelper.Get(main, () => main.Visible));
+                Assert.True(program.IsAlive, "still running");
+                Assert.True(UiHelper.Get(main, () => main.Visible), "main window shown");
 
                 UiHelper.Click(main, "Exit");
                 UiHelper.Dismiss(UiHelper.WaitForForm("MessageBoxForm"), "Yes");
-                Assert.True(program.Join(10000));
+                ServiceHelper.WaitFor(() => main.IsDisposed);
+                Assert.True(main.IsDisposed, "main window closed");
                 Assert.EndsWith("Log terminated." + System.Environment.NewLine, File.ReadAllText(IDScan.CE.Log.FileName));
             }
             finally

@@ -142,6 +142,7 @@ namespace VSOnlineCE.Tests
             Scan(provider, SelvariaTests.StripeText);
             Scan(provider, SelvariaTests.Pdf417(4, "DAQD7654321\nDCSDOE\nDACJANE"));
             Assert.Equal("DOE", provider.Current.Card.LastName);
+            Assert.Equal(2, _service.Cards.Count);
             Assert.True(provider.IsLast);
             Assert.True(provider.MovePrev());
             Assert.Equal("SMITH", provider.Current.Card.LastName);

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Xml;
 using System.Xml.Serialization;
 using SELVARIA;
 using VSWebService.Core;
@@ -107,8 +108,9 @@ namespace VSOnlineService.StandIn
                         new XmlSerializer(response.GetType()).Serialize(context.Response.OutputStream, response);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Console.Error.WriteLine(ex);
                     context.Response.StatusCode = 500;
                 }
                 finally
@@ -151,7 +153,8 @@ namespace VSOnlineService.StandIn
             where TRequest : Request
             where TResponse : Response, new()
         {
-            var request = (TRequest)new XmlSerializer(typeof(TRequest)).Deserialize(body);
+            // Card text carries control characters (the PDF417 separators) as character references.
+            var request = (TRequest)new XmlSerializer(typeof(TRequest)).Deserialize(XmlReader.Create(body, new XmlReaderSettings { CheckCharacters = false }));
             if (request.Login != _login || request.Password != _password)
             {
                 return new TResponse { Status = StatusNames.AccessDenied };

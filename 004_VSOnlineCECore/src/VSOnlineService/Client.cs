@@ -1,9 +1,11 @@
 // The client of the web service: each operation is an HTTP POST of the XmlSerializer form of its
-// request to <base address><Operation>, answered with the XmlSerializer form of the response.
+// request to <base address><Operation>, answered with the XmlSerializer form of the response;
+// control characters of card text travel as character references.
 using System;
 using System.Configuration;
 using System.IO;
 using System.Net;
+using System.Xml;
 using System.Xml.Serialization;
 using VSWebService.Core;
 
@@ -96,7 +98,7 @@ namespace VSOnlineCE.Core.VSOnlineService
                 using (WebResponse response = webRequest.GetResponse())
                 using (Stream stream = response.GetResponseStream())
                 {
-                    return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(XmlReader.Create(stream, new XmlReaderSettings { CheckCharacters = false }));
                 }
             }
             catch (System.Net.WebException ex)
