@@ -50,6 +50,19 @@ namespace VSOnlineCE.Tests
             UiHelper.Run(_scan, UiHelper.Field<Button>(_statusBar, button).PerformClick);
         }
 
+        /// <summary>
+        /// The camera button, a capture once the camera is ready, then OK.
+        /// </summary>
+        private void TakePhoto()
+        {
+            ClickStatusBar("buttonCamera");
+            Form camera = UiHelper.WaitForForm("CameraForm");
+            UiHelper.WaitUntil(camera, () => UiHelper.Field<Panel>(camera, "panelControl").Enabled);
+            UiHelper.Click(camera, "Capture");
+            UiHelper.WaitUntil(camera, () => camera.Text.EndsWith(".jpg"));
+            UiHelper.Dismiss(camera, "OK");
+        }
+
         private static string Answer(string message, string button)
         {
             Form box = UiHelper.WaitForForm(message);
@@ -100,12 +113,7 @@ namespace VSOnlineCE.Tests
                 ClickStatusBar("buttonTag");
                 Assert.Equal("This feature is unavailable without active internet connection.", Answer("MessageBoxForm", "OK"));
 
-                ClickStatusBar("buttonCamera");
-                Form camera = UiHelper.WaitForForm("CameraForm");
-                UiHelper.WaitUntil(camera, () => UiHelper.Field<Panel>(camera, "panelControl").Enabled);
-                UiHelper.Click(camera, "Capture");
-                UiHelper.WaitUntil(camera, () => camera.Text.EndsWith(".jpg"));
-                UiHelper.Dismiss(camera, "OK");
+                TakePhoto();
                 ServiceHelper.WaitFor(() => new CardStoringProvider().GetCardPhoto() != null);
                 UploadCardRequestAssert(new CardStoringProvider().GetNextScan());
 
@@ -171,12 +179,7 @@ namespace VSOnlineCE.Tests
                 Assert.Equal("VIP", _session.Service.Cards[0].GroupName);
                 Assert.Equal("regular", _session.Service.Cards[0].Comments);
 
-                ClickStatusBar("buttonCamera");
-                Form camera = UiHelper.WaitForForm("CameraForm");
-                UiHelper.WaitUntil(camera, () => UiHelper.Field<Panel>(camera, "panelControl").Enabled);
-                UiHelper.Click(camera, "Capture");
-                UiHelper.WaitUntil(camera, () => camera.Text.EndsWith(".jpg"));
-                UiHelper.Dismiss(camera, "OK");
+                TakePhoto();
                 ServiceHelper.WaitFor(() => _session.Service.Cards[0].PhotoBase64 != null);
                 Assert.Empty(Directory.GetFiles(Data.Application.GetStartupPath() + "/Pictures"));
 

@@ -41,8 +41,7 @@ namespace SELVARIA.AamvaPDF417
         public ParserResult Parse( string normalizedText, string scannedText )
         {
             _fields = new Dictionary<string, string>();
-            // V06 resets _failed here; the other parsers may carry failures over from an earlier
-            // call.
+            // Every call starts a fresh failed list, as in the other parsers.
             _failed = new List<string>();
 
             fields_desc = new Dictionary<string, string>();
