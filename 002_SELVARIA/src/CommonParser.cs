@@ -41,7 +41,7 @@ namespace SELVARIA
                     continue;
                 }
                 IParserAttribute attribute = GetParserAttribute(type);
-                if (attribute == null || (GetParserType(attribute) & types) == 0)
+                if (attribute == null || (attribute.ParserType & types) == 0)
                 {
                     continue;
                 }
@@ -110,11 +110,6 @@ namespace SELVARIA
                 }
             }
             return null;
-        }
-
-        private static ParserType GetParserType(IParserAttribute attribute)
-        {
-            return (ParserType)attribute.GetType().GetProperty("ParserType").GetValue(attribute, null);
         }
     }
 }

@@ -37,6 +37,7 @@ namespace SELVARIA
         int Priority { get; }
         string Version { get; }
         string Guid { get; }
+        ParserType ParserType { get; }
     }
 
     public delegate bool WhereDelegate<T>(T item);
