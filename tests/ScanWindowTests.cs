@@ -87,6 +87,12 @@ namespace VSOnlineCE.Tests
                 Assert.Contains("Expires: 01/15/30", card);
                 Label total = UiHelper.Field<Label>(_statusBar, "labelTotal");
                 UiHelper.WaitUntil(_scan, () => total.Text == "1" && total.BackColor == Color.LightGreen);
+                foreach (string name in new[] { "buttonCamera", "buttonImage", "labelTotal" })
+                {
+                    Control control = UiHelper.Field<Control>(_statusBar, name);
+                    Assert.True(UiHelper.Get(_scan, () => Rectangle.Intersect(_scan.RectangleToScreen(_scan.ClientRectangle), _statusBar.RectangleToScreen(_statusBar.ClientRectangle))
+                        .Contains(control.RectangleToScreen(control.ClientRectangle))), name + " cannot be seen in the scan window");
+                }
                 Assert.False(UiHelper.Get(_scan, () => UiHelper.Field<Label>(_statusBar, "labelCardsCount").Visible));
                 Assert.NotEqual("", UiHelper.Get(_scan, () => UiHelper.Texts(UiHelper.Field<Control>(_scan, "timeInfoBar1"))).Trim('|'));
 

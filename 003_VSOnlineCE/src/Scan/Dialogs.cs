@@ -126,6 +126,7 @@ namespace VSOnlineCE.Scan
         {
             Text = "Picture";
             Size = new Size(240, 320);
+            StartPosition = FormStartPosition.Manual;
             _picture.Dock = DockStyle.Fill;
             _picture.SizeMode = PictureBoxSizeMode.Zoom;
             var buttons = new FlowLayoutPanel();

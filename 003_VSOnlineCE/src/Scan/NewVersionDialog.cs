@@ -117,6 +117,8 @@ namespace VSOnlineCE.Scan
             
             // Full working-area width; the anchored label and buttons stretch or move with it.
             this.Width = rect.Width;
+            // At its location, as the Compact Framework shows forms; Mono would move it aside.
+            this.StartPosition = FormStartPosition.Manual;
             
 		}
        

@@ -16,6 +16,8 @@ namespace VSOnlineCE.Scan
             // width.
             Rectangle usable = Screen.PrimaryScreen.WorkingArea;
             this.Width = usable.Width;
+            // At its location, as the Compact Framework shows forms; Mono would move it aside.
+            this.StartPosition = FormStartPosition.Manual;
             
             // A null or empty list keeps the default text and size.
             if (!string.IsNullOrEmpty(GroupList))

@@ -122,7 +122,7 @@ namespace VSOnlineCE.Scan
             // labelTotal
             // 
             this.labelTotal.BackColor = System.Drawing.Color.LightBlue;
-            this.labelTotal.Font = new System.Drawing.Font("Tahoma", 28F, System.Drawing.FontStyle.Regular);
+            this.labelTotal.Font = new System.Drawing.Font("Tahoma", 24F, System.Drawing.FontStyle.Regular);
             this.labelTotal.Location = new System.Drawing.Point(0, 10);
             this.labelTotal.Name = "labelTotal";
             this.labelTotal.Size = new System.Drawing.Size(90, 38);
@@ -149,7 +149,7 @@ namespace VSOnlineCE.Scan
             // labelAge
             // 
             this.labelAge.BackColor = System.Drawing.Color.LightBlue;
-            this.labelAge.Font = new System.Drawing.Font("Tahoma", 32F, System.Drawing.FontStyle.Regular);
+            this.labelAge.Font = new System.Drawing.Font("Tahoma", 30F, System.Drawing.FontStyle.Regular);
             this.labelAge.Location = new System.Drawing.Point(0, 0);
             this.labelAge.Name = "labelAge";
             this.labelAge.Size = new System.Drawing.Size(70, 48);

@@ -64,7 +64,8 @@ namespace IDScan.CE.Windows
         {
             _serviceLocator = serviceLocator;
             _next = next;
-            FormBorderStyle = FormBorderStyle.FixedSingle;
+            FormBorderStyle = FormBorderStyle.None;
+            StartPosition = FormStartPosition.Manual;
             MaximizeBox = false;
         }
 
@@ -74,13 +75,13 @@ namespace IDScan.CE.Windows
         }
 
         /// <summary>
-        /// Shows this window in place of the one it was opened from.
+        /// Shows this window full-screen, as on the device, in place of the one it was opened from.
         /// </summary>
         public new void Show()
         {
+            Bounds = Screen.PrimaryScreen.Bounds;
             if (_next != null)
             {
-                Location = _next.Location;
                 _next.Hide();
             }
             base.Show();
