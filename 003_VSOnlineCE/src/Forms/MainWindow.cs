@@ -25,7 +25,6 @@ namespace VSOnlineCE.Forms
             : base(serviceLocator, next)
         {
             Text = IDScan.CE.ProductInfo.ProductName;
-            Size = new Size(240, 320);
             panelHeader.Visible = false;
             panelControl.Height = 50;
             AddButton(panelContent, buttonNetwork, "Network Settings", delegate { new NetworkSettingsWindow(ServiceLocator, this).Show(); });

@@ -1,7 +1,6 @@
 // Tags a card with one of the service's groups, with group comments; the member's own comments
 // are edited in MemberEditForm.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using IDScan.CE;
 using IDScan.CE.Windows;
@@ -36,7 +35,6 @@ namespace VSOnlineCE.Groups
             _phone = phone;
             _comments = comments;
             Text = "Tag";
-            Size = new Size(240, 320);
             var holder = new Label();
             holder.Text = fullName + Environment.NewLine + id;
             holder.Dock = DockStyle.Fill;
