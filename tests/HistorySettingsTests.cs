@@ -34,6 +34,22 @@ namespace VSOnlineCE.Tests
         }
 
         /// <summary>
+        /// Whether the button's caption is drawn: Mono draws none that does not fit whole.
+        /// </summary>
+        private static bool CaptionDrawn(Button button)
+        {
+            using (Bitmap picture = new Bitmap(button.Width, button.Height))
+            {
+                button.DrawToBitmap(picture, new Rectangle(0, 0, button.Width, button.Height));
+                for (int x = 5; x < button.Width - 5; x++)
+                    for (int y = 5; y < button.Height - 5; y++)
+                        if (picture.GetPixel(x, y).GetBrightness() < 0.3f)
+                            return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// A tap-and-hold on the first row is recognised as the gesture that opens the context
         /// menu; then the menu's item is chosen.
         /// </summary>
@@ -142,6 +158,7 @@ namespace VSOnlineCE.Tests
                     UiHelper.Field<TabControl>(window, "tabControl1").SelectedTab = UiHelper.Field<TabPage>(window, "tabPageSecurity");
                     UiHelper.Field<TextBox>(window, "textBoxPassword").Text = "wrong";
                 });
+                Assert.True(UiHelper.Get(window, () => CaptionDrawn(UiHelper.Field<Button>(window, "buttonVerify"))), "Verify/Sync caption not drawn");
                 UiHelper.Click(window, "Verify/Sync");
                 Assert.Contains("Login Name and/or Password do not match", UiHelper.MessageText(UiHelper.WaitForForm("MessageBoxForm")));
                 UiHelper.Dismiss(UiHelper.WaitForForm("MessageBoxForm"), "OK");

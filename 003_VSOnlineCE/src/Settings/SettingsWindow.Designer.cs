@@ -139,7 +139,7 @@ namespace VSOnlineCE.Settings
 			this.buttonVerify.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
 			this.buttonVerify.Location = new System.Drawing.Point(90, 104);
 			this.buttonVerify.Name = "buttonVerify";
-			this.buttonVerify.Size = new System.Drawing.Size(128, 20);
+			this.buttonVerify.Size = new System.Drawing.Size(128, 24);
 			this.buttonVerify.TabIndex = 43;
 			this.buttonVerify.Text = "Verify/Sync";
 			this.buttonVerify.Click += new System.EventHandler(this.buttonVerify_Click);
