@@ -7,7 +7,7 @@ namespace VSOnlineCE.Tests
 {
     public class GetSerialNumberTests
     {
-        static string Run(string serial, params string[] args)
+        static string Run(string serial, int exitCode, params string[] args)
         {
             Environment.SetEnvironmentVariable("CE_DEVICE_SERIAL", serial);
             TextWriter oldOut = Console.Out;
@@ -18,7 +18,7 @@ namespace VSOnlineCE.Tests
                 Console.SetOut(output);
                 Console.SetIn(new StringReader(Environment.NewLine));
                 var main = System.Reflection.Assembly.Load("GetSerialNumber").EntryPoint;
-                Assert.Equal(0, main.Invoke(null, new object[] { args }));
+                Assert.Equal(exitCode, main.Invoke(null, new object[] { args }));
             }
             finally
             {
@@ -32,9 +32,11 @@ namespace VSOnlineCE.Tests
         [Fact]
         public void PrintsSerialOrErrorAndIsSilentWithS()
         {
-            Assert.StartsWith("Device serial number is: 12AB34CD", Run("12AB34CD"));
-            Assert.StartsWith("Operation failed. Error: 1", Run(null));
-            Assert.Equal("", Run("12AB34CD", "-S"));
+            Assert.StartsWith("Device serial number is: 12AB34CD", Run("12AB34CD", 0));
+            Assert.StartsWith("Operation failed. Error: 1", Run(null, 1));
+            Assert.Equal("", Run("12AB34CD", 0, "-S"));
+            // Silent, a failed read still shows in the exit code.
+            Assert.Equal("", Run(null, 1, "-s"));
         }
     }
 }

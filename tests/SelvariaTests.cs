@@ -1,4 +1,4 @@
-// SELVARIA: each card format parsed through CommonParser.Parse, and the parser slips mended.
+// SELVARIA: each card format parsed through CommonParser.Parse (or by one parser alone), and the parser slips mended.
 using System;
 using SELVARIA;
 using Xunit;
@@ -20,6 +20,15 @@ namespace VSOnlineCE.Tests
             string header = "@\n\x1e\rANSI 636014" + version.ToString("00") + (version > 1 ? "00" : "") + "01";
             string subfile = "DL" + elements + "\r";
             return header + "DL" + (header.Length + 10).ToString("0000") + subfile.Length.ToString("0000") + subfile;
+        }
+
+        /// <summary>
+        /// Parses with one parser class alone, as CommonParser calls each of them.
+        /// </summary>
+        static ParserResult ParseWith(string parser, string text)
+        {
+            Type type = Array.Find(typeof(CommonParser).Assembly.GetTypes(), t => t.Name == parser);
+            return (ParserResult)type.GetMethod("Parse").Invoke(Activator.CreateInstance(type, true), new object[] { text, text });
         }
 
         static IdentityCardPresenter Parse(string text)
@@ -57,6 +66,18 @@ namespace VSOnlineCE.Tests
             Assert.Equal("Male", card.Gender);
             Assert.StartsWith("AAMVA DL/ID", result.Specification);
             Assert.Equal("AamvaPDF417ParserAttribute", card.ParserType.Name);
+            // The mandatory issue date is missing.
+            Assert.Contains("IssueDate", result.FailedFields);
+        }
+
+        [Fact]
+        public void Pdf417ParsersTakeOnlyTheirVersionAndReadPastEveryEntry()
+        {
+            const string elements = "DAQD1234567\nDCSSMITH\nDCTJOHN\nDBB01151980";
+            Assert.Null(ParseWith("V01_AB", Pdf417(3, elements)));
+            // Two subfile entries: the DL subfile starts after both.
+            string text = "@\n\x1e\rANSI 636014030002DL00410043ZC00840007DL" + elements + "\rZCZCAX\r";
+            Assert.Equal("D1234567", ParseWith("V03_1_AB", text).GetIdentityCardPresenter().LicenseNumber);
         }
 
         [Fact]
@@ -68,6 +89,25 @@ namespace VSOnlineCE.Tests
             Assert.Equal("SACRAMENTO", card.City);
             Assert.Equal("95818", card.PostalCode);
             Assert.Equal("Male", card.Gender);
+            // Track 2 alone: the overflow digits follow the main digits.
+            Assert.Equal("123456", Parse(";6360141234=300119800115=56=").LicenseNumber);
+        }
+
+        [Theory]
+        [InlineData("AamvaStripe01_3T", Track1 + "\n" + Track2 + "\n%0!95818      C12")]
+        [InlineData("AamvaStripe01_3T", Track1 + "\n" + Track2 + "\n%0!95818      C               M5")]
+        [InlineData("AamvaStripe01_3T", Track1 + "\n" + Track2 + "\n%0!95818      C               M510180BRNB")]
+        [InlineData("AamvaStripe015_3T", Track1 + Track2 + "#0!95818      AB")]
+        [InlineData("AamvaStripe017_2T", Track1 + "\n" + Track2 + "\n" + Track3 + "01234567890123456")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D B")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D BCDEFGHIJKW")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D BCDEFGHIJKWXYZM5")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D BCDEFGHIJKWXYZM5101")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D BCDEFGHIJKWXYZM510180B")]
+        [InlineData("OHStripe01_1T", "OHCOLUMBUS^SMITH$JOHN^123 MAIN ST^^636023123456=301219800115432150  D BCDEFGHIJKWXYZM510180BRNB")]
+        public void ShortFixedFieldsAreSkippedAndTheCardKept(string parser, string text)
+        {
+            Assert.Equal("SMITH", ParseWith(parser, text).GetIdentityCardPresenter().LastName);
         }
 
         [Theory]
@@ -75,6 +115,8 @@ namespace VSOnlineCE.Tests
         [InlineData("I<UTOD231458907<<<<<<<<<<<<<<<\n7408122F1204159NLD<<<<<<<<<<<6\nERIKSSON<<ANNA<MARIA<<<<<<<<<<", "D23145890")]
         [InlineData("I<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<\nD231458907NLD7408122F1204159<<<<<<<6", "D23145890")]
         [InlineData("V<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<<<<<<<<<\nL8988901C4NLD7408122F96121096ZE184226B<<<<<<", "L8988901C")]
+        [InlineData("I<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<\nD23145890<NLD7408122F12041597344<<<6", "D23145890734")]
+        [InlineData("V<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<<<<<<<<<\nL8988901C<NLD7408122F96121097344<<<<<<<<<<<<", "L8988901C734")]
         public void MrzGivesTheHolderAndTheNationalityOfLineTwo(string mrz, string number)
         {
             IdentityCardPresenter card = Parse(mrz);
@@ -115,6 +157,8 @@ namespace VSOnlineCE.Tests
         {
             Assert.Throws<ArgumentException>(() => CommonParser.Parse(""));
             Assert.Null(CommonParser.Parse("hello world").GetIdentityCardPresenter());
+            // A financial card's track 1.
+            Assert.Null(CommonParser.Parse("%B4111111111111111^DOE/JOHN^^?").GetIdentityCardPresenter());
             Assert.Null(CommonParser.Parse(Pdf417(4, "DAQ1"), ParserType.MRZ).GetIdentityCardPresenter());
         }
 

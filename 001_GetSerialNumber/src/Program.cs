@@ -54,9 +54,9 @@ namespace GetSerialNumber
                 Console.ReadLine();
             }
 
-            // The exit code is always 0, even when the read fails; the error code is only ever
-            // shown on the console.
-            return 0;
+            // The exit code is the device's answer: 0, or the error code when the read fails, so
+            // a caller of the silent mode can tell.
+            return res;
         }
     }
 }

@@ -275,6 +275,10 @@ namespace SELVARIA.AamvaPDF417
                             }
                         
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[entry]);
+                }
             }
         }
 
@@ -565,9 +569,8 @@ namespace SELVARIA
                 {
                     var address = this.GetAnyValue("MailingAddress", "ResidenceAddress1");
                     // Last resort: the postal code is taken from the tail of the address line
-                    // after "City STATE". City and the code are placed into the pattern without
-                    // escaping, so regex characters in them change the match.
-                    var pattern = City + @"\s+" + JurisdictionCode + @"\s+(?<postalCode>[\w\s]+)$";
+                    // after "City STATE". City and the code are escaped, so they match as text.
+                    var pattern = Regex.Escape(City) + @"\s+" + Regex.Escape(JurisdictionCode ?? string.Empty) + @"\s+(?<postalCode>[\w\s]+)$";
                     var match = Regex.Match(address, pattern);
 
                     if (match.Success)
@@ -707,7 +710,7 @@ namespace SELVARIA
             get
             {
                 string value;
-                if (_dlinn.TryGetValue(IIN, out value))
+                if (IIN != null && _dlinn.TryGetValue(IIN, out value))
                 {
                     return value;
                 }
@@ -849,9 +852,9 @@ namespace SELVARIA
 
                 if (!string.IsNullOrEmpty(value))
                 {
-                    // Weight range codes. Code 0 means up to 70. Codes 1..8 cover 30-pound bands:
-                    // code n runs from (n-1)*30+71 to n*30+70, so code 3 is 131-160. Code 9 means
-                    // 320+. Any other code gives an empty string.
+                    // Weight range codes. Code 0 means up to 70. Codes 1..7 cover 30-pound bands:
+                    // code n runs from (n-1)*30+71 to n*30+70, so code 3 is 131-160; code 8 is
+                    // 281-320. Code 9 means 320+. Any other code gives an empty string.
                     var id = Convert.ToInt32(value);
 
                     switch (id)
@@ -870,7 +873,7 @@ namespace SELVARIA
                         case 8:
                             {
                                 decimal start = ((id - 1) * 30 + 71);
-                                decimal end = (id * 30 + 70);
+                                decimal end = (id == 8 ? 320 : id * 30 + 70);
 
                                 return string.Format("{0}-{1}", start, end);
                             }

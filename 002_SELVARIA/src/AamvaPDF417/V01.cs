@@ -140,6 +140,10 @@ namespace SELVARIA.AamvaPDF417
                     string fieldName = codes[codename];
                     _fields.Add(fieldName, value);
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[codename]);
+                }
             }
         }
         #endregion

@@ -99,6 +99,10 @@ namespace SELVARIA.AamvaPDF417
             // Trimming NUL and space lets a padded two-character field still convert; a
             // non-numeric field throws FormatException.
             code = Convert.ToInt32(this.source.Substring(15, 2).Trim(new char[] { '\0', ' ' }));
+            if (code != this.aamva_version_number)
+            {
+                throw new ParserException(Resources.UnsuitableVersion);
+            }
             number_of_entries = Convert.ToInt32(source.Substring(17, 2).Trim(new char[] { '\0', ' ' }));
             // A zero or negative count is raised to 1, so CreateDictionary still inspects the
             // first designator.
@@ -183,7 +187,7 @@ namespace SELVARIA.AamvaPDF417
         }
 
         /// <summary>
-        /// Codes missing from the scan are skipped without an entry in _failed.
+        /// Mandatory codes missing from the scan are recorded in _failed.
         /// </summary>
         private void ParseFields(Dictionary<string, string> codes, bool mandatory)
         {
@@ -194,6 +198,10 @@ namespace SELVARIA.AamvaPDF417
                 {
                     string field_name = codes[key];
                     _fields.Add(field_name, value);
+                }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[key]);
                 }
             }
         }

@@ -117,6 +117,10 @@ namespace SELVARIA.AamvaPDF417
 					string fieldName = codes[key];
 					_fields.Add(fieldName, value);
 				}
+				else if (mandatory)
+				{
+					_failed.Add(codes[key]);
+				}
 			}			
 		}
 		

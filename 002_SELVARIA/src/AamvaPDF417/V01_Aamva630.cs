@@ -115,6 +115,10 @@ namespace SELVARIA.AamvaPDF417
                     // returns null.
                     _fields.Add(name, elementValue);
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[i]);
+                }
             }
         }
 

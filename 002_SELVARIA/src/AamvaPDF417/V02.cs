@@ -113,7 +113,8 @@ namespace SELVARIA.AamvaPDF417
             _fields.Add("IIN", source.Substring(9, 6));
 
             var ver = aamva_version_number;
-            Convert.ToInt32(source.Substring(15, 2), 10);
+            if (ver != Convert.ToInt32(source.Substring(15, 2), 10))
+                throw new ParserException(Properties.Resources.UnsuitableVersion);
 
             jurisdiction_version_number = Convert.ToInt32(source.Substring(17, 2), 10);
 
@@ -128,12 +129,16 @@ namespace SELVARIA.AamvaPDF417
             foreach (string codename in codes.Keys)
             {
                 string value;
-                // Only codes found in the scan produce a field. Absent codes are skipped without
-                // being added to the failed list.
+                // Only codes found in the scan produce a field. Absent mandatory codes go to the
+                // failed list.
                 if (found_bar_codes.ContainsKey(codename) && found_bar_codes.TryGetValue(codename, out value))
                 {
                     string fieldName = codes[codename];
                     _fields.Add(fieldName, value);
+                }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[codename]);
                 }
             }
         }

@@ -100,6 +100,10 @@ namespace SELVARIA.AamvaPDF417
 					var data_element = codes[code];
 					_fields.Add(data_element, tmp_str);
 				}
+				else if (mandatory)
+				{
+					_failed.Add(codes[code]);
+				}
 			}
 		}
 
@@ -122,9 +126,9 @@ namespace SELVARIA.AamvaPDF417
 			_fields.Add("IIN", source.Substring(9, 6));
 
 			int version = aamva_version_number;
-			// The two version digits must parse as an integer or the parse fails, but their value
-			// is not compared.
-			Convert.ToInt32(source.Substring(15, 2));
+			// The two version digits must parse as an integer and equal this parser's version.
+			if (version != Convert.ToInt32(source.Substring(15, 2)))
+				throw new ParserException(Resources.UnsuitableVersion);
 			number_of_entries = Convert.ToInt32(source.Substring(17, 2));
 			// A zero or negative entry count is raised to 1 so that at least one subfile is
 			// examined.

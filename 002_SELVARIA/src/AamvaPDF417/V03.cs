@@ -153,6 +153,10 @@ namespace SELVARIA.AamvaPDF417
                     // and the whole parse returns null.
                     _fields.Add(name, val);
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[code]);
+                }
             }
         }
         #endregion

@@ -30,9 +30,9 @@ namespace SELVARIA.AamvaPDF417
         /// </summary>
         protected override void CreateDictionary()
         {
-            // Data is assumed to start at byte 32, i.e. header 21 plus one subfile entry of 10
-            // plus one character.
-            const int offset = 32;
+            // Data starts after the header and its subfile entries of 10, plus one character:
+            // byte 32 for one entry.
+            int offset = header_length + 10 * number_of_entries + 1;
 
             int subfileHeaderOffset = header_length;
             for (int i = 0; i < number_of_entries; ++i)
@@ -167,8 +167,11 @@ namespace SELVARIA.AamvaPDF417
 
 	        _fields.Add("IIN",source.Substring(9, 6));
             
-            // a version that differs from the expected one is still parsed
-            Convert.ToInt32(source.Substring(aamva_version_index, (jurisdiction_version_index - aamva_version_index)));
+            // a version that differs from the expected one is not parsed
+            if (aamva_version_number != Convert.ToInt32(source.Substring(aamva_version_index, (jurisdiction_version_index - aamva_version_index))))
+            {
+                throw new ParserException(Resources.UnsuitableVersion);
+            }
                                                               
             jurisdiction_version_number = Convert.ToInt32(source.Substring(jurisdiction_version_index, (number_of_entries_index - jurisdiction_version_index)));
 
@@ -190,6 +193,10 @@ namespace SELVARIA.AamvaPDF417
                 {
                     string name = codes[code];
                     _fields.Add(name, val);
+                }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[code]);
                 }
             }
         }

@@ -100,7 +100,8 @@ namespace SELVARIA.AamvaPDF417
             _fields.Add("IIN", source.Substring(8, 6));
 
             var ver = aamva_version_number;
-            Convert.ToInt32(source.Substring(14, 2), 10);
+            if (ver != Convert.ToInt32(source.Substring(14, 2), 10))
+                throw new ParserException(Properties.Resources.UnsuitableVersion);
 
             jurisdiction_version_number = Convert.ToInt32(source.Substring(16, 2), 10);
 
@@ -163,6 +164,10 @@ namespace SELVARIA.AamvaPDF417
                 {
                     string fieldName = codes[codename];
                     _fields.Add(fieldName, value);
+                }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[codename]);
                 }
             }
         }

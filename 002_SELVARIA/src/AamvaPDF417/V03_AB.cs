@@ -164,6 +164,10 @@ namespace SELVARIA.AamvaPDF417
 					var data_element = codes[code];
 					_fields.Add(data_element, tmp_str);
 				}
+				else if (mandatory)
+				{
+					_failed.Add(codes[code]);
+				}
 			}
 		}
 
@@ -184,7 +188,8 @@ namespace SELVARIA.AamvaPDF417
 			_fields.Add("IIN", source.Substring(9, 6));
 
 			int version = aamva_version_number;
-			Convert.ToInt32(source.Substring(15, 2));
+			if (version != Convert.ToInt32(source.Substring(15, 2)))
+				throw new ParserException(Resources.UnsuitableVersion);
 			// The jurisdiction version is stored; the two-digit entry count follows it at index
 			// 19.
 			jurisdiction_version_number = Convert.ToInt32(source.Substring(17, 2));

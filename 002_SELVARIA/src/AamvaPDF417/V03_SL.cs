@@ -142,6 +142,10 @@ namespace SELVARIA.AamvaPDF417
 					// result.
 					_fields.Add(field, value);
 				}
+				else if (mandatory)
+				{
+					_failed.Add(codes[key]);
+				}
 			}
 		}
 
@@ -160,6 +164,10 @@ namespace SELVARIA.AamvaPDF417
 			_fields.Add("IIN", source.Substring(9, 6));
 			int version = aamva_version_number;
 			int id_aamva = Convert.ToInt32(source.Substring(15, 2));
+			if (id_aamva != version)
+			{
+				throw new ParserException(Resources.UnsuitableVersion);
+			}
 			jurisdiction_version_number = Convert.ToInt32(source.Substring(17, 2));
 			number_of_entries = Convert.ToInt32(source.Substring(19, 2));
 			// A zero count is raised to 1, so the directory loop still reads one entry.

@@ -119,6 +119,10 @@ namespace SELVARIA.AamvaPDF417
                         _fields.Add(field_name, value);
                     }
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[key]);
+                }
             }
         }
 

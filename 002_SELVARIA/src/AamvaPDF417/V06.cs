@@ -97,6 +97,10 @@ namespace SELVARIA.AamvaPDF417
                         _fields.Add(name, elementValue);
                     }
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[i]);
+                }
             }
         }
 

@@ -185,6 +185,10 @@ namespace SELVARIA.AamvaPDF417
 					var data_element = codes[code];
 					_fields.Add(data_element, tmp_str);
 				}
+				else if (mandatory)
+				{
+					_failed.Add(codes[code]);
+				}
 			}
 		}
 

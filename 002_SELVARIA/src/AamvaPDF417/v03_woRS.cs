@@ -184,6 +184,10 @@ namespace SELVARIA.AamvaPDF417
                     var tag = codes[key];
                     _fields.Add(tag, value);
                 }
+                else if (mandatory)
+                {
+                    _failed.Add(codes[key]);
+                }
             }
 
         }

@@ -40,10 +40,11 @@ namespace SELVARIA.CAC
 				System.Diagnostics.Debug.IndentLevel--;
 				System.Diagnostics.Debug.IndentLevel++;
 				ParseText();
-				// A sponsor card returns null here, so that the sponsor parser handles it. The
-				// debug indent is not restored on this path.
+				// A sponsor card returns null here, so that the sponsor parser handles it, with the
+				// debug indent restored.
 				if (IsSponsor())
 				{
+					System.Diagnostics.Debug.IndentLevel = debugIndent;
 					return null;
 				}
 				ModifyHeight();

@@ -51,6 +51,7 @@ namespace SELVARIA.CAC
                 // flag is missing or invalid, and that throw is caught below.
                 if (!IsSponsor())
                 {
+                    System.Diagnostics.Debug.IndentLevel = indent;
                     return null;
                 }
                 // Runs after IsSponsor so the height is only reformatted for accepted cards.

@@ -188,8 +188,8 @@ namespace SELVARIA.HealthCard
                     _fields.Add(AamvaFields.Gender, sex);
                     return;
                 }
-                AddFailed(AamvaFields.Gender);
             }
+            AddFailed(AamvaFields.Gender);
         }
 
         private void ParseIssueDate()

@@ -145,12 +145,12 @@ namespace SELVARIA.MRZ
 				var num = m.Groups["num"].Value.Trim(new[] { '<' });
 				var ctrl_num = m.Groups["ctrl_num"].Value;
 
-				// A '<' in the check-digit position means the number continues on the first line
-				// from index 29; the part found there is added to the number.
+				// A '<' in the check-digit position means the number continues in the optional data
+				// of the second line from index 28; the part found there is added to the number.
 				if (ctrl_num == "<")
 				{
-					var rx_docNumExt = new Regex(@"^.{29}(?<ext_num>[\w\d]*)(?<ctrl_num>\d)\<*$");
-					m = rx_docNumExt.Match(_track1);
+					var rx_docNumExt = new Regex(@"^.{28}(?<ext_num>[\w\d]*)(?<ctrl_num>\d)\<*");
+					m = rx_docNumExt.Match(_track2);
 					if (m.Success)
 					{
 						var ext_num = m.Groups["ext_num"].Value.Trim(new[] { '<' });

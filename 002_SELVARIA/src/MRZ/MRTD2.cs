@@ -178,16 +178,16 @@ namespace SELVARIA.MRZ
 			{
 				var num = match.Groups["num"].Value.Trim('<');
 				var ctrlNum = match.Groups["ctrl_num"].Value;
-				// The extension is read from line one after index 29, not from line two.
+				// The extension is read from the optional data of line two, from index 28.
 				if (ctrlNum == "<")
 				{
-					match = Regex.Match(_track1, @"^.{29}" +
+					match = Regex.Match(_track2, @"^.{28}" +
 						// (?<ext_num>[\w\d]*)
 												@"(?<ext_num>[\w\d]*)" +
 												// (?<ctrl_num>\d)
 												@"(?<ctrl_num>\d)" +
-												// \<*$
-												@"\<*$");
+												// \<*
+												@"\<*");
 					if (match.Success)
 					{
 						var ext = match.Groups["ext_num"].Value.Trim('<');

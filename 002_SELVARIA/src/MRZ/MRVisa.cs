@@ -157,9 +157,9 @@ namespace SELVARIA.MRZ
                 string ctrl = match.Groups["ctrl_num"].Value;
                 if (ctrl == "<")
                 {
-                    // The extra digits are taken from column 29 of track 1 up to the last digit
+                    // The extra digits are taken from column 28 of track 2 up to the last digit
                     // before the trailing '<' filler.
-                    match = Regex.Match(_track1, @"^.{29}(?<ext_num>[\w\d]*)(?<ctrl_num>\d)\<*$");
+                    match = Regex.Match(_track2, @"^.{28}(?<ext_num>[\w\d]*)(?<ctrl_num>\d)\<*$");
                     if (match.Success)
                     {
                         string ext_num = match.Groups["ext_num"].Value.Trim('<');

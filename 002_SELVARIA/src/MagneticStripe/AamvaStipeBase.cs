@@ -47,11 +47,11 @@ namespace SELVARIA.MagneticStripe
         }
         /// <summary>
         /// Track 2 must begin ";636", and track 1 must begin with '%' and two letters but not "%B"
-        /// plus a digit. Track 2 is indexed before the track count is checked.
+        /// plus a digit. A missing or short track 2 fails the check.
         /// </summary>
         protected virtual bool ValidateFormat(string[] tracks)
         {
-            if (tracks[1][0] != ';')
+            if (tracks.Length < 2 || tracks[1].Length < 4 || tracks[1][0] != ';')
             {
                 return false;
             }
@@ -287,9 +287,8 @@ namespace SELVARIA.MagneticStripe
                 // The block offsets are class 0, restrictions 2, endorsements 12, height 17,
                 // weight 20, hair 23 and eye 26, all shifted by _offset.
                 int pos = 17 + _offset;
-                // Length > pos does not guarantee pos + 3 characters, so a short block makes
-                // Substring throw, and the caller catches it and returns null.
-                if (fixed_field.Length > pos)
+                // A block too short for the three characters skips the height.
+                if (fixed_field.Length >= pos + 3)
                 {
                     var height = fixed_field.Substring(pos, 3);
                     if (!string.IsNullOrEmpty(height))
@@ -311,7 +310,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 20 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 3)
                 {
                     var weight = fixed_field.Substring(pos, 3);
                     if (!string.IsNullOrEmpty(weight))
@@ -340,7 +339,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 26 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 3)
                 {
                     var color = fixed_field.Substring(pos, 3).Trim();
                     if (!string.IsNullOrEmpty(color))
@@ -360,7 +359,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 23 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 3)
                 {
                     var color = fixed_field.Substring(pos, 3).Trim();
                     if (!string.IsNullOrEmpty(color))
@@ -380,7 +379,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 12 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 4)
                 {
                     var endorsements = fixed_field.Substring(pos, 4).Trim();
                     if (!string.IsNullOrEmpty(endorsements))
@@ -397,7 +396,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 2 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 10)
                 {
                     var restrictions = fixed_field.Substring(pos, 10).Trim();
                     if (!string.IsNullOrEmpty(restrictions))
@@ -414,7 +413,7 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixed_field = m.Groups["fixed"].Value;
                 int pos = 0 + _offset;
-                if (fixed_field.Length > pos)
+                if (fixed_field.Length >= pos + 2)
                 {
                     var classification = fixed_field.Substring(pos, 2).Trim();
                     if (!string.IsNullOrEmpty(classification))

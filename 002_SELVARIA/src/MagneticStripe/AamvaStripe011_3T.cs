@@ -29,7 +29,11 @@ namespace SELVARIA.MagneticStripe
 					return null;
 				}
 
-				// ValidateFormat is not called on this path, so non-636 data is also parsed here.
+				if (!ValidateFormat(new string[] { _track1, _track2, _track3 }))
+				{
+					return null;
+				}
+
 				ParseLicenseNumber();
 				ParseName();
 				ParseGender();

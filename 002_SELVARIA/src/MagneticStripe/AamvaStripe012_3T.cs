@@ -31,6 +31,11 @@ namespace SELVARIA.MagneticStripe
                     return null;
                 }
 
+                if ( !ValidateFormat( new[] { _track1, _track2, _track3 } ) )
+                {
+                    return null;
+                }
+
                 ParseLicenseNumber();
                 ParseName();
                 ParseGender();

@@ -21,8 +21,7 @@ namespace SELVARIA.MagneticStripe
                 var parts = Regex.Split( normalizedText, @"\?", RegexOptions.Compiled );
 
                 var cleanTracks = Methods.CleanupTracks( parts );
-                // The three-track count is checked here, since ValidateFormat is never called by
-                // this parser.
+                // The three-track count is checked here, before ValidateFormat reads track 2.
                 if ( cleanTracks.Count < 3 )
                 {
                     return null;
@@ -31,6 +30,10 @@ namespace SELVARIA.MagneticStripe
                 _track1 = cleanTracks[ 0 ].Trim();
                 _track2 = cleanTracks[ 1 ].Trim();
                 _track3 = cleanTracks[ 2 ].Trim();
+                if ( !ValidateFormat( new[] { _track1, _track2, _track3 } ) )
+                {
+                    return null;
+                }
 
                 ParseLicenseNumber();
                 ParseName();

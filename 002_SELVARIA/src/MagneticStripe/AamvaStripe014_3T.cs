@@ -24,6 +24,8 @@ namespace SELVARIA.MagneticStripe
                 }
                 else
                     return null;
+                if (!ValidateFormat(new[] { _track1, _track2, _track3 }))
+                    return null;
                 // Each step adds to _fields or records a failure on its own, so one missing field
                 // never stops the ones after it.
                 ParseLicenseNumber();

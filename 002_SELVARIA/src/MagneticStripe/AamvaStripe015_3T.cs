@@ -67,9 +67,8 @@ namespace SELVARIA.MagneticStripe
             {
                 var fixedVal = match.Groups["fixed"].Value;
 
-                // A fixed part only two characters long passes this test, but then Substring(1, 2)
-                // throws.
-                if (fixedVal.Length > 1)
+                // The class is the two characters after the first one of the fixed part.
+                if (fixedVal.Length > 2)
                 {
                     var val = fixedVal.Substring(1, 2).Trim();
                     if (!String.IsNullOrEmpty(val))

@@ -31,8 +31,11 @@ namespace SELVARIA.MagneticStripe
                     return null;
                 }
 
-                // The result is ignored, so an input starting with %B and a digit is still parsed.
-                ValidateFormat( new[] { _track1 } );
+                // An input starting with %B and a digit is turned down.
+                if ( !ValidateFormat( new[] { _track1 } ) )
+                {
+                    return null;
+                }
                 ParseName();
                 ParseAddress();
                 ParseJurisdictionCode();

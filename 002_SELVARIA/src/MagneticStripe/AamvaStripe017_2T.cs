@@ -80,10 +80,10 @@ namespace SELVARIA.MagneticStripe
             if (match.Success)
             {
                 var fixedVal = match.Groups["fixed"].Value;
-                // _offset shifts the start for parsers that set it; Substring throws if fewer than
-                // twelve characters are left.
+                // _offset shifts the start for parsers that set it; fewer than twelve characters
+                // left counts as failed.
                 var startPos = 41 + _offset;
-                if (fixedVal.Length > startPos)
+                if (fixedVal.Length >= startPos + 12)
                 {
                     var val = fixedVal.Substring(startPos, 12);
                     if (!String.IsNullOrEmpty(val))

@@ -33,6 +33,9 @@ namespace SELVARIA.MagneticStripe
                 else
                     return null;
 
+                if (!ValidateFormat(new[] { _track1, _track2, _track3 }))
+                    return null;
+
                 ParseLicenseNumber();
                 ParseName();
                 ParseGender();

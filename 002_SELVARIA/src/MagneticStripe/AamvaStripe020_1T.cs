@@ -51,9 +51,9 @@ namespace SELVARIA.MagneticStripe
             var match = Regex.Match(_track2, @"^;\d{6}(\d{1,13})=.{12}=(\d*)=");
             if (match.Success)
             {
-                // The overflow digits (group 2) go before the main digits, so "12" and "3456" give
+                // The overflow digits (group 2) follow the main digits, so "1234" and "56" give
                 // "123456".
-                var val = (match.Groups[2].Value + match.Groups[1].Value).Trim();
+                var val = (match.Groups[1].Value + match.Groups[2].Value).Trim();
 
                 if (!String.IsNullOrEmpty(val))
                 {

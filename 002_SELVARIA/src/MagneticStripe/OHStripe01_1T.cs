@@ -199,9 +199,8 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                // Height is three characters at offset 19; a fixed block of length 20-21 would
-                // make Substring throw, which ends the whole parse in Parse's catch.
-                if (_const.Length > 19)
+                // Height is three characters at offset 19; a shorter fixed block skips it.
+                if (_const.Length >= 22)
                 {
                     string height = _const.Substring(19, 3).Trim();
                     if (!string.IsNullOrEmpty(height) && ValidateHeigth(height))
@@ -221,7 +220,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 22)
+                if (_const.Length >= 25)
                 {
                     string weight = _const.Substring(22, 3).Trim();
                     if (!string.IsNullOrEmpty(weight) && ValidateWeight(weight))
@@ -238,7 +237,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 28)
+                if (_const.Length >= 31)
                 {
                     string eyeColor = _const.Substring(28, 3).Trim();
                     if (!string.IsNullOrEmpty(eyeColor) && ValidateEyeColor(eyeColor))
@@ -257,7 +256,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 25)
+                if (_const.Length >= 28)
                 {
                     string hairColor = _const.Substring(25, 3).Trim();
                     if (!string.IsNullOrEmpty(hairColor) && ValidateHairColor(hairColor))
@@ -276,7 +275,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 14)
+                if (_const.Length >= 18)
                 {
                     string endorsements = _const.Substring(14, 4).Trim();
                     if (!string.IsNullOrEmpty(endorsements))
@@ -295,7 +294,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 4)
+                if (_const.Length >= 14)
                 {
                     // Restrictions span offsets 4-13 and endorsements 14-17, so class at 2-3 and
                     // these fields never overlap.
@@ -316,7 +315,7 @@ namespace SELVARIA.MagneticStripe
             {
                 string _const = match.Groups["fixed"].Value;
 
-                if (_const.Length > 2)
+                if (_const.Length >= 4)
                 {
                     string _class = _const.Substring(2, 2).Trim();
                     if (!string.IsNullOrEmpty(_class))

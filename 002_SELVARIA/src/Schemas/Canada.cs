@@ -15,6 +15,11 @@ namespace SELVARIA.Schemas
 		/// </summary>
 		protected string CleanUpAddress(SELVARIA.IdentityCardPresenter proxy, string address)
 		{
+			// With no city there is no tail to remove, and " " alone would take every space out.
+			if (string.IsNullOrEmpty(proxy.City))
+			{
+				return address.Trim(IdentityCardPresenter.nameSeparators);
+			}
 			return address.Replace(" " + proxy.City + " " + proxy.JurisdictionCode + " " + proxy.PostalCode, "")
 					.Replace(" " + proxy.City + " " + proxy.JurisdictionCode, "")
 					.Replace(" " + proxy.City, "")
