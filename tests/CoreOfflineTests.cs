@@ -111,6 +111,11 @@ namespace VSOnlineCE.Tests
 
             Data.Settings.Instance.NetworkMode = Data.NetworkMode.Auto;
             _provider.ChangeNetworkStatus();
+            // Uploads the service refuses stay stored.
+            Data.Settings.Instance.Password = "wrong";
+            _provider.UploadCardsAsync().Join();
+            Assert.Equal(2, _provider.GetOfflineCards());
+            Data.Settings.Instance.Password = ServiceHelper.Password;
             _provider.UploadCardsAsync().Join();
 
             Assert.Equal(0, _provider.GetOfflineCards());

@@ -150,6 +150,8 @@ namespace VSOnlineCE.Tests
             Assert.False(provider.MovePrev());
             Assert.True(provider.MoveNext());
             Assert.Equal("DOE", provider.Current.Card.LastName);
+            // The last scan with hiding off: nothing to move to.
+            Assert.False(provider.MoveNext());
 
             Data.Settings.Instance.HideScansEnabled = true;
             provider.HideScan();

@@ -99,6 +99,8 @@ namespace VSOnlineCE.Tests
                 UiHelper.WaitUntil(history, () => Rows(history) == 1);
                 UiHelper.Click(history, "Clear");
                 UiHelper.WaitUntil(history, () => Rows(history) == 9);
+                Assert.Equal("1/3", Page(history));
+                Assert.True(Enabled(history, "buttonNext"));
 
                 ContextMenu(history, "commentsMenuItem");
                 Form comments = UiHelper.WaitForForm("SimpleCommentEditForm");

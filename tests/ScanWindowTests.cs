@@ -4,7 +4,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using IDScan.CE.Camera;
 using VSOnlineCE.Core;
 using VSOnlineCE.Core.Providers;
 using VSOnlineCE.Scan;
@@ -198,6 +200,72 @@ namespace VSOnlineCE.Tests
             }
         }
 
+        /// <summary>
+        /// The camera stand-in, but one that does not open, or whose capture ends after the camera
+        /// window stopped waiting for it.
+        /// </summary>
+        private sealed class SlowCamera : ICamera
+        {
+            private readonly FolderCamera _camera = new FolderCamera();
+            public bool Broken;
+
+            public void Open(IntPtr owner)
+            {
+                if (Broken)
+                    throw new IOException("No camera");
+            }
+
+            public void SetSize(int x, int y, int width, int height, AspectRatio ratio) { }
+            public void SetFlashMode(FlashMode mode) { }
+            public void Start() { }
+            public void SetFile(string path, string fileName, FileLocation location) { _camera.SetFile(path, fileName, location); }
+            public void Capture() { new Thread(delegate() { Thread.Sleep(6000); _camera.Capture(); }).Start(); }
+            public void Suspend() { }
+            public void Resume() { }
+            public void Close() { }
+        }
+
+        private static CameraForm ShowCamera(ICamera camera, Action<DialogResult> closed)
+        {
+            CameraForm form = null;
+            var thread = new Thread(delegate() { form = new CameraForm(); form.Camera = camera; closed(form.ShowDialog()); });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ServiceHelper.WaitFor(() => form != null);
+            return form;
+        }
+
+        [Fact]
+        public void TheCameraWindowClosesWhenTheCameraDoesNotOpenAndTakesNoLateCapture()
+        {
+            var unused = new CameraForm();
+            ((IDisposable)unused).Dispose();
+            Assert.True(unused.IsDisposed);
+
+            var camera = new SlowCamera { Broken = true };
+            DialogResult result = DialogResult.None;
+            ShowCamera(camera, delegate(DialogResult r) { result = r; });
+            Assert.Equal("Camera initialisation failed.", Answer("MessageBoxForm", "OK"));
+            ServiceHelper.WaitFor(() => result != DialogResult.None);
+            Assert.Equal(DialogResult.Cancel, result);
+
+            camera.Broken = false;
+            string[] pictures = Directory.GetFiles(Data.Application.GetPicturesPath());
+            CameraForm form = ShowCamera(camera, delegate { });
+            UiHelper.WaitForForm("CameraForm");
+            UiHelper.WaitUntil(form, () => UiHelper.Field<Panel>(form, "panelControl").Enabled);
+            UiHelper.Click(form, "Capture");
+            Assert.Equal("Capture failed. Please, try again.", Answer("MessageBoxForm", "OK"));
+            Thread.Sleep(3000);
+            Assert.Equal("", UiHelper.Get(form, () => form.FileName));
+            UiHelper.Dismiss(form, "Cancel");
+            foreach (string late in Directory.GetFiles(Data.Application.GetPicturesPath()).Except(pictures))
+            {
+                File.Delete(late);
+            }
+        }
+
         [Fact]
         public void AfterAScanSharedGroupsAlertsAndGroupCommentsShowAndCanGoOnToTagging()
         {
@@ -219,6 +287,8 @@ namespace VSOnlineCE.Tests
                 Answer("SharedGroupsList", "OK");
                 Answer("MultiScanAlertForm", "Tag");
                 UiHelper.WaitForForm("SimpleGroupWindow");
+                // No scan is read while the group window is up.
+                Assert.False(UiHelper.Get(_scan, () => UiHelper.Field<System.Windows.Forms.Timer>(_scan, "timer1").Enabled));
             }
         }
 

@@ -67,7 +67,7 @@ namespace VSOnlineCE
                 using (UnhandledExceptionForm form = new UnhandledExceptionForm())
                 {
                     form.ErrorText = text;
-                    form.Show();
+                    form.ShowDialog();
                 }
                 System.Windows.Forms.Application.Exit();
             }

@@ -125,13 +125,5 @@ namespace VSOnlineCE.Forms
             get { return _text.Text; }
             set { _text.Text = value; }
         }
-
-        /// <summary>
-        /// Stays until closed: the program exits right after.
-        /// </summary>
-        public new void Show()
-        {
-            ShowDialog();
-        }
     }
 }

@@ -26,6 +26,7 @@ namespace VSOnlineCE.History {
 		#region Fields
 		private bool filtered;
 		private DataTable fullTable;
+		private int fullPagesCount;
 		private int _position;
 		private int _pagesCount;
 		#endregion
@@ -76,6 +77,9 @@ namespace VSOnlineCE.History {
 			base.OnShown();
 			_position = 0;
 			_pagesCount = 0;
+			// A fresh page is bound, so an earlier search no longer applies.
+			filtered = false;
+			searchButton.Text = "Search";
 			UpdateGrid();
 		}
 
@@ -224,6 +228,7 @@ namespace VSOnlineCE.History {
 				// The table currently bound is kept so that Clear can restore it. Searching only
 				// looks through the rows of the page that is loaded, never the whole history.
 				this.fullTable = dataTable;
+				fullPagesCount = _pagesCount;
 				filtered = true;
 				searchButton.Text = "Clear";
 
@@ -261,8 +266,9 @@ namespace VSOnlineCE.History {
 				bindingSource1.DataSource = resultTable;
 			}
 			// After a search, the page count is rows divided by FetchingCount, rounded down. Eight
-			// matches give 0 pages and hide the navigation bar; twenty give 2.
-			int pagesCount = (bindingSource1.DataSource as DataTable).Rows.Count / FetchingCount;
+			// matches give 0 pages and hide the navigation bar; twenty give 2. Clear brings back
+			// the page count of the restored page.
+			int pagesCount = filtered ? (bindingSource1.DataSource as DataTable).Rows.Count / FetchingCount : fullPagesCount;
 			UpdateNavigationBar(pagesCount);
 		}
 
@@ -413,6 +419,17 @@ namespace VSOnlineCE.History {
                     // The grid row gets the new text only after the repository update returns, so
                     // an exception from Update leaves the displayed comment unchanged.
                     selectedItem.Comments = form.Comments;
+                    // A row of the search results is a copy: its row in the stored page changes too.
+                    if (filtered)
+                    {
+                        foreach (HistoryDataSet.HistoryRow row in fullTable.Rows)
+                        {
+                            if (!row.IsIdNull() && row.Id == cardId)
+                            {
+                                row.Comments = form.Comments;
+                            }
+                        }
+                    }
                 }
 			}
 		}

@@ -65,11 +65,14 @@ namespace VSOnlineCE.Scan
 
         #region Implementation
 
-        public void Dispose()
+        public new void Dispose()
         {
-            // Camera and _messageWindow may be null here if the camera was never opened.
-            Camera.Close();
-            _messageWindow.Dispose();
+            // Camera and _messageWindow are null here if the camera was never set or opened.
+            if (Camera != null)
+                Camera.Close();
+            if (_messageWindow != null)
+                _messageWindow.Dispose();
+            base.Dispose();
         }
 
         private void OnEnterKeyPress()
@@ -106,6 +109,14 @@ namespace VSOnlineCE.Scan
                 _timer.Dispose();
 
                 OpenCamera();
+                // The message window exists only once the camera has opened; a camera that did not
+                // open is neither set up nor started, and the dialog closes.
+                if (_messageWindow == null)
+                {
+                    MessageBox.Show("Camera initialisation failed.", ProductInfo.ProductName);
+                    Close();
+                    return;
+                }
 
                 // The stored setting is cast straight to FlashMode; a value outside On, Off and
                 // Auto leaves every radio button as it is.
@@ -177,8 +188,7 @@ namespace VSOnlineCE.Scan
                 camera.SetSize(camSizeX, camSizeY, camOutputW, camOutputH, AspectRatio.Ratio4b3);
 
                 // The message window is only created when Open and SetSize succeed; if they throw,
-                // the error is logged and _messageWindow stays null, so capture events never
-                // arrive.
+                // the error is logged and _messageWindow stays null, which closes the dialog.
                 _messageWindow = new MsgWindow(this);
                 _messageWindow.CaptureCompleted += _messageWindow_CaptureCompleted;
                 _messageWindow.CaptureFailed += _messageWindow_CaptureFailed;
@@ -257,6 +267,11 @@ namespace VSOnlineCE.Scan
         void _messageWindow_CaptureCompleted(object sender, EventArgs e)
         {
             panelControl.Enabled = true;
+            // A capture that timed out cleared FileName: a bare mask would take any old picture.
+            if (string.IsNullOrEmpty(FileName))
+            {
+                return;
+            }
             System.Threading.Thread.Sleep(500);
 
             string path = Application.GetPicturesPath();

@@ -157,10 +157,11 @@ namespace VSOnlineCE.Scan
                 Provider.HideScan();
 			}
 
-            Provider.ChangeNetworkStatus();
+            if (Provider != null)
+                Provider.ChangeNetworkStatus();
 
             // Pending offline cards are uploaded only while the client reports it is online.
-            if (VSOnlineService.Client.Online)
+            if (VSOnlineService.Client.Online && Provider != null)
                 Provider.UploadCardsAsync();
 
             UpdateState();
@@ -191,7 +192,8 @@ namespace VSOnlineCE.Scan
                 {
                     if (Settings.Instance.NetworkMode != NetworkMode.Online)
                     {
-                        this.Provider.StartConnectionRestoring();
+                        if (this.Provider != null)
+                            this.Provider.StartConnectionRestoring();
                     }
                     else
                     {
@@ -210,7 +212,8 @@ namespace VSOnlineCE.Scan
 
             // Runs after the wait box is closed and the form is re-enabled, so any error message
             // is not hidden behind it.
-            statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
+            if (this.Provider != null)
+                statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
 
 			if (error != null)
 			{
@@ -349,6 +352,7 @@ namespace VSOnlineCE.Scan
                         // form and the timer.
                         if (fileSize < 1)
                         {
+                            fs.Close();
                             return;
                         }
 
@@ -466,7 +470,8 @@ namespace VSOnlineCE.Scan
 			statusBar1.Scan = scan;
 			statusBar1.Statistics = statistics;
 			statusBar1.UpdateState();
-            statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
+            if (Provider != null)
+                statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
 		}
 
 		/// <summary>
@@ -503,7 +508,8 @@ namespace VSOnlineCE.Scan
 
 		/// <summary>
 		/// Polls the scan provider every 500 ms. The timer is switched off first so no tick fires
-		/// while this one shows modal dialogs, and every exit path switches it back on.
+		/// while this one shows modal dialogs, and every exit path switches it back on, unless a
+		/// window opened from here hides this one.
 		/// </summary>
 		private void Timer1Tick(object sender, EventArgs e)
 		{
@@ -515,7 +521,8 @@ namespace VSOnlineCE.Scan
 			timeInfoBar1.UpdateState();
             // The offline-card indicator and statistics refresh on every tick, even when no new
             // card is waiting.
-            statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
+            if (Provider != null)
+                statusBar1.UpdateNetworkStatusImage(this.Provider.GetOfflineCards());
 		    statusBar1.Statistics = Provider != null ? Provider.Statistics : statusBar1.Statistics;
 			statusBar1.UpdateStatistics();
 
@@ -554,7 +561,7 @@ namespace VSOnlineCE.Scan
                     }
                 }
 
-                timer1.Enabled = true;
+                timer1.Enabled = Visible;
                 return;
             }
 			catch (ScanProviderException exception)
@@ -635,7 +642,9 @@ namespace VSOnlineCE.Scan
             }
             finally
             {
-                timer1.Enabled = true;
+                // Stays off while a window opened from here, such as the group window for tagging,
+                // is up; showing this window again switches it back on.
+                timer1.Enabled = Visible;
             }
 		}
 

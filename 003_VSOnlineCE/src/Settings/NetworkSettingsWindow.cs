@@ -151,8 +151,9 @@ namespace VSOnlineCE.Settings
             else
             {
                 Settings.NetworkMode = mode;
-                provider.ChangeNetworkStatus();
-                buttonUpload.Enabled = true;
+                if (provider != null)
+                    provider.ChangeNetworkStatus();
+                buttonUpload.Enabled = provider != null;
                 buttonUpload.Text = "Sync/Upload";
                 labelUploading.Text = "Uploaded";
 
@@ -169,6 +170,7 @@ namespace VSOnlineCE.Settings
             if (timer.Enabled)
             {
                 ChangeBusyStatus(false);
+                labelUploading.Text = "Cancelled";
                 timer.Enabled = false;
                 try
                 {

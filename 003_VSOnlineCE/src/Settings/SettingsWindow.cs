@@ -28,6 +28,9 @@ namespace VSOnlineCE.Settings
 			// init components
 			InitializeComponent();
 
+			// Captured before the tab selection below toggles the panel.
+			_initialInputPanelEnabled = inputPanel1.Enabled;
+
 			// Select the security tab
 			if (ShowSecuritySettingsGroup)
 			{
@@ -58,9 +61,6 @@ namespace VSOnlineCE.Settings
 
 		protected override void OnShown()
 		{
-			// Captured on show, before the tab handler toggles the panel.
-			_initialInputPanelEnabled = inputPanel1.Enabled;
-
 			base.OnShown();
 		}
 

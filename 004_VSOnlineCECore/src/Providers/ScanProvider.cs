@@ -138,8 +138,8 @@ namespace VSOnlineCE.Core.Providers
         }
 
         /// <summary>
-        /// Returns false only on a WebException, which also restarts the connection retry. Any
-        /// other failure counts as sent, so the caller deletes that stored scan.
+        /// Returns false on a WebException, which also restarts the connection retry, and on any
+        /// other failure, so the caller keeps that stored scan.
         /// </summary>
         private bool SendRequest(UploadCardRequest request)
         {
@@ -158,6 +158,7 @@ namespace VSOnlineCE.Core.Providers
             catch (Exception ex)
             {
                 string s = ex.Message;
+                return false;
             }
             return true;
         }
@@ -344,12 +345,11 @@ namespace VSOnlineCE.Core.Providers
                     };
                     if (card.BirthDate.HasValue)
                     {
-                        // This compares day-of-year, so a scan on the birthday itself still counts
-                        // the year as not yet reached. Leap years can also move the result by one
-                        // day compared with GetAge.
+                        // The year counts once this year's birthday has come, on the day itself
+                        // too, as in GetAge.
                         card.Age =
                             (byte)
-                                ((DateTime.Now.DayOfYear > card.BirthDate.Value.DayOfYear)
+                                ((card.BirthDate.Value.AddYears(DateTime.Now.Year - card.BirthDate.Value.Year) <= DateTime.Now)
                                     ? (DateTime.Now.Year - card.BirthDate.Value.Year)
                                     : (DateTime.Now.Year - card.BirthDate.Value.Year - 1));
                     }
@@ -525,11 +525,12 @@ namespace VSOnlineCE.Core.Providers
             }
             var pos = _scans.IndexOf(_scan);
             var count = _scans.Count - 1;
-            // Stepping past the last scan goes into the hidden state rather than failing.
+            // Stepping past the last scan goes into the hidden state when hiding is enabled;
+            // otherwise nothing moves and false is returned.
             if (pos == count)
             {
                 HideScanInfo = true;
-                return true;
+                return HideScanInfo;
             }
             if (pos > count)
             {

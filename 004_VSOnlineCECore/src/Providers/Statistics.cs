@@ -59,7 +59,10 @@ namespace VSOnlineCE.Core.Providers {
             }
             catch (IDScan.CE.Net.WebException exception) {
                 if (Settings.Instance.NetworkMode != NetworkMode.Offline) {
-                    TotalCounts -= 1;
+                    // An unknown total (-1) and a zero total stay as they are.
+                    if (TotalCounts > 0) {
+                        TotalCounts -= 1;
+                    }
                 }
                 else {
                     throw exception.InnerException ?? exception;
