@@ -1,4 +1,4 @@
-// 003: the program starts as Main starts it and reaches each of its windows.
+// VSOnlineCE: the program starts as Main starts it and reaches each of its windows.
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;

@@ -1,4 +1,5 @@
-// 004 offline: local parsing and store, upload when back online, connection restoring, 72 hours.
+// VSOnlineCE.Core offline: local parsing and store, upload when back online, connection
+// restoring, 72 hours.
 using System;
 using System.IO;
 using System.Text;

@@ -1,4 +1,4 @@
-// 004 online: the core as Factory joins it, against the web service stand-in.
+// VSOnlineCE.Core online: the core as Factory joins it, against the web service stand-in.
 using System;
 using System.Linq;
 using VSOnlineCE.Core;

@@ -1,4 +1,4 @@
-// Job 1: GetSerialNumber prints the device serial number read through the esmdssh.dll stand-in.
+// GetSerialNumber prints the device serial number read through the esmdssh.dll stand-in.
 using System;
 using System.IO;
 using Xunit;

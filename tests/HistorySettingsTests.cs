@@ -1,5 +1,5 @@
-// 003 history, settings and network settings windows: every action, through the windows as the
-// program opens them, against the service stand-in.
+// VSOnlineCE history, settings and network settings windows: every action, through the windows
+// as the program opens them, against the service stand-in.
 using System;
 using System.Data;
 using System.Drawing;

@@ -1,5 +1,5 @@
-// 003 scan window: every action, through the window as the program opens it, against the service
-// stand-in and the scanner and camera stand-ins.
+// VSOnlineCE scan window: every action, through the window as the program opens it, against the
+// service stand-in and the scanner and camera stand-ins.
 using System;
 using System.Drawing;
 using System.IO;

@@ -1,4 +1,4 @@
-// 005: the rules the service contract carries.
+// VSWebService.Core: the rules the service contract carries.
 using System;
 using VSWebService.Core;
 using Xunit;
