@@ -444,20 +444,18 @@ namespace SELVARIA
         {
             get
             {
-                var fipstHeight = GetAnyValue("HeightFT");
+                var feetHeight = GetAnyValue("HeightFT");
                 var cmHeight = GetAnyValue("HeightCM");
                 var usHeight = GetAnyValue("Height");
 
                 if (!string.IsNullOrEmpty(usHeight))
                     return usHeight;
 
-                if (!string.IsNullOrEmpty(fipstHeight))
+                if (!string.IsNullOrEmpty(feetHeight))
                 {
                     // A feet-and-inches value such as "510" becomes 5'10". The mark after the
                     // first digit assumes feet is a single digit.
-                    fipstHeight = fipstHeight.Insert(1, "'") + "\"";
-
-                    return fipstHeight;
+                    return feetHeight.Insert(1, "'") + "\"";
                 }
 
                 if (!string.IsNullOrEmpty(cmHeight))
@@ -664,9 +662,7 @@ namespace SELVARIA
 
         private string GetJC()
         {
-            var value = this.GetAnyValue("MailingJurisdictionCode", "ResidenceJurisdictionCode");
-
-            return value;
+            return this.GetAnyValue("MailingJurisdictionCode", "ResidenceJurisdictionCode");
         }
 
         public string Race
@@ -776,8 +772,7 @@ namespace SELVARIA
         /// </summary>
         internal static string RemoveSuffix(string name)
         {
-            name = Regex.Replace(name, suffixPattern, " ", RegexOptions.IgnoreCase);
-            return name;
+            return Regex.Replace(name, suffixPattern, " ", RegexOptions.IgnoreCase);
         }
 
         #endregion
@@ -1092,9 +1087,7 @@ namespace SELVARIA
 
         private string GetDocumentType()
         {
-            var val = GetAnyValue("DTYPE");
-
-            return val;
+            return GetAnyValue("DTYPE");
         }
 
         public string CountryCode

@@ -10,9 +10,7 @@ namespace SELVARIA
         /// </summary>
         public static Version GetVersion()
         {
-            Type t = typeof(CommonParser);
-            Version v = t.Assembly.GetName().Version;
-            return v;
+            return typeof(CommonParser).Assembly.GetName().Version;
         }
 
         public static string GetName()

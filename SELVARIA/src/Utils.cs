@@ -17,8 +17,7 @@ namespace SELVARIA
         public static string ValidateDaysInMonth(string eyy, string emm, string dd)
         {
             int maxdays = DateTime.DaysInMonth(Int32.Parse(eyy), Int32.Parse(emm));
-            dd = Int32.Parse(dd) > maxdays ? maxdays.ToString(CultureInfo.InvariantCulture) : dd;
-            return dd;
+            return Int32.Parse(dd) > maxdays ? maxdays.ToString(CultureInfo.InvariantCulture) : dd;
         }
 
         /// <summary>
@@ -59,8 +58,7 @@ namespace SELVARIA
             var first_not_empty = Where<string>(tracks, s => s.Length > 1);
             var second_not_empty = Where<string>(first_not_empty, t => !string.IsNullOrEmpty(t.Replace("\r", "").Replace("\n", "")));
 
-            var res = new List<string>(second_not_empty);
-            return res;
+            return new List<string>(second_not_empty);
         }
     }
 }

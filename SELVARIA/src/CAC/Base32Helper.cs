@@ -46,8 +46,7 @@ namespace SELVARIA.CAC
             // fraction adds time of day.
             TimeSpan duration = TimeSpan.FromDays(days);
             DateTime dt = new DateTime(1000, 01, 01);
-            DateTime res = dt + duration;
-            return res;
+            return dt + duration;
         }
 
     }

@@ -49,8 +49,8 @@ namespace SELVARIA.CAC
         protected List<Element> DataElementMap(string list)
         {
             var dataElements = new List<Element>();
-            var rrr = list.Split('\n');
-            foreach (string item in rrr)
+            var lines = list.Split('\n');
+            foreach (string item in lines)
             {
                 if (!string.IsNullOrEmpty(item))
                 {
@@ -176,12 +176,9 @@ namespace SELVARIA.CAC
         }
         protected string Base32ToBase10(string encodedNumber)
         {
-            string output;
             double i = Base32Helper.FromBase32(encodedNumber);
             // The value is cast to uint before formatting, so any fractional part is dropped.
-            output = ((uint)i).ToString(CultureInfo.InvariantCulture);
-
-            return output;
+            return ((uint)i).ToString(CultureInfo.InvariantCulture);
         }
         /// <summary>
         /// Variant layout with columns Name, Size and an optional converter key. Lines with fewer
@@ -195,8 +192,8 @@ namespace SELVARIA.CAC
             }
 
             var dataElements = new List<Element>();
-            var rrr = list.Split('\n');
-            foreach (var item in rrr)
+            var lines = list.Split('\n');
+            foreach (var item in lines)
             {
                 if (!string.IsNullOrEmpty(item))
                 {

@@ -558,10 +558,10 @@ namespace SELVARIA.MagneticStripe
         protected virtual ParserResult CreateResult()
         {
             var presenter = new IdentityCardPresenter(_fields);
-            var trueF = new List<string>(_fields.Keys).ToArray();
-            var falseF = _failed.ToArray();
+            var parsed = new List<string>(_fields.Keys).ToArray();
+            var failed = _failed.ToArray();
 
-            return new ParserResult(presenter, trueF, falseF);
+            return new ParserResult(presenter, parsed, failed);
         }
         #endregion
     }

@@ -56,8 +56,7 @@ namespace SELVARIA.MagneticStripe
                 ParseEyeColor(); // => DAY
                 ParseHairColor(); // => DAZ
 
-                var res = CreateResult();
-                return res;
+                return CreateResult();
             }
             catch (Exception e)
             {

@@ -103,10 +103,10 @@ namespace SELVARIA.MagneticStripe
             var presenter = new IdentityCardPresenter(_fields);
             // The keys are copied into an array so the result does not share the dictionary's key
             // collection.
-            var trueF = new List<string>(_fields.Keys).ToArray();
-            var falseF = _failed.ToArray();
+            var parsed = new List<string>(_fields.Keys).ToArray();
+            var failed = _failed.ToArray();
 
-            return new ParserResult(presenter, trueF, falseF);
+            return new ParserResult(presenter, parsed, failed);
         }
         #endregion
 

@@ -93,7 +93,7 @@ namespace SELVARIA.Schemas
                 mn = s;
                 return true;
             }
-            return base.LastName(proxy, ref mn);
+            return base.MiddleName(proxy, ref mn);
         }
     }
 }

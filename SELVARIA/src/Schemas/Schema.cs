@@ -71,9 +71,7 @@ namespace SELVARIA.Schemas
 
             // The value is already known to be within 1..26 here, so val + 64 always falls in
             // 'A'..'Z'.
-            text = System.Convert.ToChar(val + 64).ToString();
-
-            return text;
+            return System.Convert.ToChar(val + 64).ToString();
 
         }
 
