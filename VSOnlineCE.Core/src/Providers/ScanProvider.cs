@@ -93,9 +93,9 @@ namespace VSOnlineCE.Core.Providers
         /// </summary>
         public Thread UploadCardsAsync()
         {
-            var threadd = new Thread(UploadCards);
-            threadd.Start();
-            return threadd;
+            var thread = new Thread(UploadCards);
+            thread.Start();
+            return thread;
         }
 
         /// <summary>
@@ -155,9 +155,8 @@ namespace VSOnlineCE.Core.Providers
                 RestoreConnection.Start();
                 return false;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
                 return false;
             }
             return true;
@@ -321,26 +320,26 @@ namespace VSOnlineCE.Core.Providers
                         throw new OnlineCheckExpiredException();
                     }
                     var parsedData = CommonParser.Parse(text);
-                    IdentityCardPresenter parsedDataIda = parsedData.GetIdentityCardPresenter();
+                    IdentityCardPresenter presenter = parsedData.GetIdentityCardPresenter();
 
-                    if (parsedDataIda == null)
+                    if (presenter == null)
                     {
                         throw new Exception();
                     }
 
                     card = new VSWebService.Core.Card
                     {
-                        Address = parsedDataIda.Address1 + " " + parsedDataIda.Address2,
-                        BirthDate = parsedDataIda.Birthdate,
-                        City = parsedDataIda.City,
-                        ExpirationDate = parsedDataIda.ExpirationDate,
-                        FirstName = parsedDataIda.FirstName,
-                        Gender = parsedDataIda.Gender,
-                        JurisdictionCode = parsedDataIda.JurisdictionCode,
-                        LastName = parsedDataIda.LastName,
-                        LicenseNumber = parsedDataIda.LicenseNumber,
-                        MiddleName = parsedDataIda.MiddleName,
-                        PostalCode = parsedDataIda.PostalCode,
+                        Address = presenter.Address1 + " " + presenter.Address2,
+                        BirthDate = presenter.Birthdate,
+                        City = presenter.City,
+                        ExpirationDate = presenter.ExpirationDate,
+                        FirstName = presenter.FirstName,
+                        Gender = presenter.Gender,
+                        JurisdictionCode = presenter.JurisdictionCode,
+                        LastName = presenter.LastName,
+                        LicenseNumber = presenter.LicenseNumber,
+                        MiddleName = presenter.MiddleName,
+                        PostalCode = presenter.PostalCode,
                         ScanTime = DateTime.Now
                     };
                     if (card.BirthDate.HasValue)
@@ -355,7 +354,6 @@ namespace VSOnlineCE.Core.Providers
                     }
                     // The dates become whole seconds since 1970-01-01 UTC, with 10,000,000 ticks
                     // per second, cast to int. Example: 2000-01-01 gives 946684800.
-                    long ticksPerSec = 10000000;
                     var unixStartDate = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
                     long unixStartTime = unixStartDate.Ticks;
 
@@ -365,9 +363,9 @@ namespace VSOnlineCE.Core.Providers
                         Age = (card.Age == null) ? 0 : Convert.ToInt32(card.Age),
                         City = card.City,
                         Comments = card.Comments,
-                        DOB1970Ticks = (card.BirthDate == null) ? 0 : (int)((card.BirthDate.Value.Ticks - unixStartTime) / ticksPerSec),
+                        DOB1970Ticks = (card.BirthDate == null) ? 0 : (int)((card.BirthDate.Value.Ticks - unixStartTime) / TimeSpan.TicksPerSecond),
                         Email = card.Email,
-                        ExpirationDate1970Ticks = (card.ExpirationDate == null) ? 0 : (int)((card.ExpirationDate.Value.Ticks - unixStartTime) / ticksPerSec),
+                        ExpirationDate1970Ticks = (card.ExpirationDate == null) ? 0 : (int)((card.ExpirationDate.Value.Ticks - unixStartTime) / TimeSpan.TicksPerSecond),
                         FirstName = card.FirstName,
                         FullName = string.Format("{0} {2}{1}",
                                        card.FirstName,
@@ -384,7 +382,7 @@ namespace VSOnlineCE.Core.Providers
                         Phone = card.Phone,
                         PhotoBase64 = card.PhotoBase64,
                         PostalCode = card.PostalCode,
-                        TimeStamp1970Ticks = (int)((DateTime.UtcNow.Ticks - unixStartTime) / ticksPerSec),
+                        TimeStamp1970Ticks = (int)((DateTime.UtcNow.Ticks - unixStartTime) / TimeSpan.TicksPerSecond),
                         TracksString = text
                     };
 
@@ -472,10 +470,10 @@ namespace VSOnlineCE.Core.Providers
                 {
                     return true;
                 }
-                var countr = _scans.Count - 1;
+                var lastIndex = _scans.Count - 1;
                 if (!Settings.HideScansEnabled)
                 {
-                    return _scans.IndexOf(_scan) == countr;
+                    return _scans.IndexOf(_scan) == lastIndex;
                 }
                 // With hiding enabled, the end of the history is the hidden state after the last
                 // scan, not the last scan itself.
@@ -524,15 +522,15 @@ namespace VSOnlineCE.Core.Providers
                 return false;
             }
             var pos = _scans.IndexOf(_scan);
-            var count = _scans.Count - 1;
+            var lastIndex = _scans.Count - 1;
             // Stepping past the last scan goes into the hidden state when hiding is enabled;
             // otherwise nothing moves and false is returned.
-            if (pos == count)
+            if (pos == lastIndex)
             {
                 HideScanInfo = true;
                 return HideScanInfo;
             }
-            if (pos > count)
+            if (pos > lastIndex)
             {
                 return false;
             }
