@@ -41,18 +41,18 @@ namespace VSOnlineCE
             {
                 string text;
 
-                const string tx = "Unhandled exception was thrown.";
+                const string message = "Unhandled exception was thrown.";
 
                 if (obj == null)
                 {
-                    text = tx;
-                    Log.Fatal(tx);
+                    text = message;
+                    Log.Fatal(message);
                 }
                 else if (obj is Exception)
                 {
                     Exception exception = (Exception)obj;
                     text = exception.ToString();
-                    Log.Fatal(tx, exception);
+                    Log.Fatal(message, exception);
                 }
                 else
                 {
@@ -61,7 +61,7 @@ namespace VSOnlineCE
                     builder.AppendLine("Exception = " + obj.GetType());
                     builder.AppendLine("FullText = " + obj);
                     text = builder.ToString();
-                    Log.Fatal(tx + Environment.NewLine + builder);
+                    Log.Fatal(message + Environment.NewLine + builder);
                 }
 
                 using (UnhandledExceptionForm form = new UnhandledExceptionForm())

@@ -337,8 +337,7 @@ namespace VSOnlineCE.History {
             {
                 using (Scan.ImageForm form = new Scan.ImageForm())
                 {
-                    byte[] imageBytes = new byte[photoBase64.Length];
-                    imageBytes = Convert.FromBase64String(FixBase64ForImage(photoBase64));
+                    byte[] imageBytes = Convert.FromBase64String(FixBase64ForImage(photoBase64));
                     System.IO.MemoryStream ms = new System.IO.MemoryStream(imageBytes);
                     Bitmap bmp = new Bitmap(ms);
                     ms.Close();

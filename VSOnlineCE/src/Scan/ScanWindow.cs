@@ -273,8 +273,7 @@ namespace VSOnlineCE.Scan
                         // taken from the cached card.
                         scan.Card.PhotoBase64 = Provider.GetCardPhoto(scan.Card.DbId);
                         
-                        var bytes = new Byte[scan.Card.PhotoBase64.Length];
-                        bytes = System.Convert.FromBase64String(FixBase64ForImage(scan.Card.PhotoBase64));
+                        var bytes = System.Convert.FromBase64String(FixBase64ForImage(scan.Card.PhotoBase64));
                         MemoryStream ms = new MemoryStream(bytes);
                         var newBitMap = new Bitmap(ms);
                         ms.Close();
