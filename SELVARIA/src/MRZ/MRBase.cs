@@ -14,8 +14,7 @@ namespace SELVARIA.MRZ
 			// The pattern also treats a blank line ("\n\n") as a single break, so double-spaced
 			// scanner output does not produce empty rows.
 			string[] rows = Regex.Split(text, "\r\n|\n\n|\r|\n");
-			var _trimmedRows = Methods.CleanupTracks(rows);
-			return _trimmedRows.ToArray();
+			return Methods.CleanupTracks(rows).ToArray();
 		}
 
 		/// <summary>

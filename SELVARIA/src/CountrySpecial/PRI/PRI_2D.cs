@@ -73,9 +73,9 @@ namespace SELVARIA.CountrySpecial.PRI
                 var month = expDateParse.Groups["mmm"].Value;
                 var year = expDateParse.Groups["yyyy"].Value;
                 // Throws on an abbreviation not in the table; Parse catches it and returns null.
-                var mno = _months[month.ToUpper()];
+                var monthNumber = _months[month.ToUpper()];
 
-                _fields.Add(AamvaFields.ExpirationDate, year + mno + day);
+                _fields.Add(AamvaFields.ExpirationDate, year + monthNumber + day);
 
                 var nextLine = expDateParse.Groups["text"].Value;
                 return _ => FirstName(nextLine);
